@@ -296,8 +296,8 @@ public class MainMenu : Scene
     {
         if (rankingValue != null)
         {
-            // Coegemos la última puntuación usada
-            int v_levelId = (int)Blackboard.eLevelId.eHeadless;
+            // Rank of the Total leaderboard, kept in the slot after the twelve levels
+            int v_levelId = (int)Blackboard.eLevelId.eLevelCount;
 
             int v_rank = Blackboard.gameState.LevelDataList[v_levelId].rank;
 

@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class SaveTests
+{
+    /// <summary>
+    /// Points the save at a fresh folder. DataSerializer keeps the path in a static made on first
+    /// use, so it is set again here for each test.
+    /// </summary>
+    internal static string UseFreshDataFolder()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", folder);
+        typeof(DataSerializer).GetField("currentFilePath", BindingFlags.NonPublic | BindingFlags.Static)
+            .SetValue(null, Application.persistentDataPath + "/zombiebrain.sav");
+        return folder;
+    }
+
+    [Fact]
+    public void SavedGameReadsBackWithScoresAndSoundFlags()
+    {
+        string folder = UseFreshDataFolder();
+        GameState saved = new GameState();
+        saved.LevelDataList[3].score = 4200;
+        saved.LevelDataList[12].score = 4200;
+        saved.SoundOn = false;
+        saved.MusicOn = false;
+        Blackboard.gameState = saved;
+
+        Blackboard.SaveGame();
+        GameState loaded;
+        DataSerializer.Load(out loaded);
+
+        Assert.True(File.Exists(Path.Combine(folder, "zombiebrain.sav")));
+        Assert.Equal(4200, loaded.LevelDataList[3].score);
+        Assert.Equal(4200, loaded.LevelDataList[12].score);
+        Assert.Equal(0, loaded.LevelDataList[4].score);
+        Assert.False(loaded.SoundOn);
+        Assert.False(loaded.MusicOn);
+    }
+}
