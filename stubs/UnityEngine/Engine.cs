@@ -161,7 +161,14 @@ namespace UnityEngine
             if (m == null) return null;
             object[] args = m.GetParameters().Length == 1 ? new object[] { arg } : null;
             try { return m.Invoke(target, args); }
-            catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
+            catch (TargetInvocationException e) { LogException(e.InnerException); return null; }
+        }
+
+        /// <summary>As in Unity, a script's exception is logged and the frame goes on.</summary>
+        internal static void LogException(Exception e)
+        {
+            string[] stack = (e.StackTrace ?? string.Empty).Split('\n');
+            Debug.LogError(e.GetType().Name + ": " + e.Message + " " + stack[0].Trim());
         }
 
         /// <summary>Sends a message to every behaviour on the object, as SendMessage does.</summary>
@@ -197,7 +204,10 @@ namespace UnityEngine
             while (co.stack.Count > 0 && !co.done)
             {
                 IEnumerator top = co.stack.Peek();
-                if (!top.MoveNext()) { co.stack.Pop(); continue; }
+                bool more;
+                try { more = top.MoveNext(); }
+                catch (Exception e) { LogException(e); break; }
+                if (!more) { co.stack.Pop(); continue; }
                 if (co.done) return;
                 object y = top.Current;
                 if (y is IEnumerator) { co.stack.Push((IEnumerator)y); continue; }

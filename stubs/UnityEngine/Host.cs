@@ -2,6 +2,7 @@
 // engine's part. It registers scenes and assets, loads the first scene, steps frames, sets a frame's
 // input, and reports what the physics engine would: collisions, triggers and joint breaks.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -35,6 +36,20 @@ namespace UnityEngine
         }
 
         public static void DefineLayer(int layer, string name) { LayerMask.Define(layer, name); }
+
+        /// <summary>Scene objects, active or not, named <paramref name="path"/>, or found by a path "ROOT/CHILD".</summary>
+        public static GameObject[] FindAll(string path)
+        {
+            string[] parts = path.Split(new char[] { '/' }, 2);
+            List<GameObject> found = new List<GameObject>();
+            foreach (GameObject go in Engine.Objects)
+            {
+                if (go.name != parts[0]) continue;
+                Transform t = parts.Length == 1 ? go.transform : go.transform.Find(parts[1]);
+                if (t != null) found.Add(t.gameObject);
+            }
+            return found.ToArray();
+        }
 
         /// <summary>Loads the first scene at once, as the player does at start.</summary>
         public static void LoadFirstScene(string name) { Engine.LoadScene(name, false); }

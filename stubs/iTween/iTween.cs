@@ -110,7 +110,7 @@ public class iTween : MonoBehaviour
                 to = Target("scale", from);
                 break;
             case Kind.Fade:
-                renderers = GetComponentsInChildren<Renderer>();
+                renderers = Array.FindAll(GetComponentsInChildren<Renderer>(), r => r.sharedMaterial != null);
                 startAlpha = Array.ConvertAll(renderers, r => r.material.color.a);
                 toValue = Float("alpha", args, 0f);
                 break;

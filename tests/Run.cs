@@ -1,0 +1,50 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+/// <summary>Runs the example program, as its own process with its own save folder, and reads what it prints.</summary>
+internal sealed class Run
+{
+    internal readonly string Folder;
+    internal string Output = string.Empty;
+
+    internal Run() : this(SaveTests.UseFreshDataFolder()) { }
+
+    internal Run(string folder) { Folder = folder; }
+
+    internal string SaveFile { get { return File.ReadAllText(Path.Combine(Folder, "zombiebrain.sav")); } }
+
+    /// <summary>Starts the example at <paramref name="scene"/> and feeds it the command lines.</summary>
+    internal Run Start(string commands, string scene = "MainMenu", string lang = null)
+    {
+        ProcessStartInfo start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet");
+        start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "example.dll"));
+        start.ArgumentList.Add(scene);
+        start.RedirectStandardInput = true;
+        start.RedirectStandardOutput = true;
+        start.UseShellExecute = false;
+        start.Environment["PERSISTENT_DATA_PATH"] = Folder;
+        if (lang != null) start.Environment["LANG"] = lang;
+        using (Process process = Process.Start(start))
+        {
+            process.StandardInput.Write(commands.Replace(";", "\n") + "\n");
+            process.StandardInput.Close();
+            Output = process.StandardOutput.ReadToEnd();
+            process.WaitForExit();
+        }
+        return this;
+    }
+
+    internal string[] Lines { get { return Output.Split('\n').Select(l => l.TrimEnd('\r')).ToArray(); } }
+
+    /// <summary>The lines that `show NAME` printed, in order.</summary>
+    internal string[] Shown(string name) { return Lines.Where(l => l.StartsWith(name + ": ")).ToArray(); }
+
+    internal int Count(string line) { return Lines.Count(l => l == line); }
+
+    internal void Has(string line) { Assert.Contains(line, Lines); }
+
+    internal void Lacks(string line) { Assert.DoesNotContain(line, Lines); }
+}
