@@ -18,7 +18,7 @@ internal sealed class Commands
             case "frames": return Frames(int.Parse(rest));
             case "tap": return Tap(rest);
             case "swipe": return Swipe(Numbers(rest));
-            case "drag": return Drag(Numbers(rest)[0]);
+            case "drag": return Drag(Numbers(rest.Replace("both", string.Empty))[0], rest.EndsWith("both"));
             case "key":
                 EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest));
                 return Frame();
@@ -58,10 +58,11 @@ internal sealed class Commands
         Console.WriteLine("quit");
     }
 
-    private static bool Touch(TouchPhase phase, Vector2 position, Vector2 delta)
+    private static bool Touch(TouchPhase phase, Vector2 position, Vector2 delta, bool bothButtons = false)
     {
+        bool down = phase == TouchPhase.Began || phase == TouchPhase.Moved;
         EngineHost.SetTouch(phase, position, delta);
-        EngineHost.SetMouse(position, phase == TouchPhase.Began || phase == TouchPhase.Moved, false);
+        EngineHost.SetMouse(position, down, down && bothButtons);
         return Frame();
     }
 
@@ -95,16 +96,16 @@ internal sealed class Commands
         return Touch(TouchPhase.Began, from, Vector2.zero) && Touch(TouchPhase.Ended, to, to - from);
     }
 
-    /// <summary>Holds at the screen's centre, moves dx pixels over ten frames, then lets go.</summary>
-    private static bool Drag(float dx)
+    /// <summary>Holds at the screen's centre, moves dx pixels over ten frames, then lets go; "both" holds both mouse buttons.</summary>
+    private static bool Drag(float dx, bool bothButtons)
     {
         const int steps = 10;
         Vector2 p = new Vector2(Screen.width / 2f, Screen.height / 2f), step = new Vector2(dx / steps, 0f);
-        if (!Touch(TouchPhase.Began, p, Vector2.zero)) return false;
+        if (!Touch(TouchPhase.Began, p, Vector2.zero, bothButtons)) return false;
         for (int i = 0; i < steps; i++)
         {
             p += step;
-            if (!Touch(TouchPhase.Moved, p, step)) return false;
+            if (!Touch(TouchPhase.Moved, p, step, bothButtons)) return false;
         }
         return Touch(TouchPhase.Ended, p, Vector2.zero);
     }
@@ -121,10 +122,13 @@ internal sealed class Commands
     private static void Show(string name)
     {
         GameObject go = Find(name);
-        string line = name + ": count=" + EngineHost.FindAll(name).Length;
+        GameObject[] all = EngineHost.FindAll(name);
+        string line = name + ": count=" + all.Length + (all.Length > 1 ? " activeCount=" + Array.FindAll(all, g => g.active).Length : string.Empty);
         if (go != null)
         {
             line += " active=" + go.active + " position=" + go.transform.position;
+            if (go.transform.localScale != Vector3.one) line += " scale=" + go.transform.localScale;
+            if (go.collider != null) line += " collider=" + go.collider.enabled;
             exSpriteFont font = go.GetComponent<exSpriteFont>();
             TextMesh mesh = go.GetComponent<TextMesh>();
             if (font != null || mesh != null) line += " text=\"" + (font != null ? font.text : mesh.text) + "\"";
@@ -134,6 +138,12 @@ internal sealed class Commands
             if (renderer != null && renderer.sharedMaterial != null) line += " alpha=" + renderer.sharedMaterial.color.a.ToString("0.00", CultureInfo.InvariantCulture);
             AudioSource source = go.GetComponent<AudioSource>();
             if (source != null) line += " volume=" + source.volume.ToString(CultureInfo.InvariantCulture);
+            AudioSource[] playing = Array.FindAll(go.GetComponentsInChildren<AudioSource>(), a => a.isPlaying);
+            if (playing.Length > 0) line += " playing=" + string.Join(",", Array.ConvertAll(playing, a => a.clip.name));
+            Rigidbody body = go.GetComponent<Rigidbody>();
+            if (body != null) line += " velocity=" + body.velocity + " kinematic=" + body.isKinematic;
+            Joint joint = go.GetComponent<Joint>();
+            if (joint != null) line += " joint=" + (joint.connectedBody != null ? joint.connectedBody.name : "none");
         }
         Console.WriteLine(line);
     }

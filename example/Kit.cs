@@ -12,6 +12,8 @@ internal static class Kit
         GameObject go = new GameObject(name);
         go.transform.parent = parent;
         go.transform.localPosition = new Vector3(x, y, z);
+        go.transform.localRotation = Quaternion.identity;
+        go.transform.localScale = Vector3.one;
         return go;
     }
 
@@ -88,6 +90,20 @@ internal static class Kit
         material.color = color;
         go.AddComponent<MeshRenderer>().sharedMaterial = material;
         return go;
+    }
+
+    /// <summary>A particle controller over one emitter on a child; it emits for <paramref name="timeActive"/> seconds.</summary>
+    internal static ParticleController Particles(string name, Transform parent, float x, float y, float z, float timeActive)
+    {
+        GameObject go = Obj(name, parent, x, y, z);
+        ParticleEmitter emitter = Obj("Emitter", go.transform, 0f, 0f, 0f).AddComponent<ParticleEmitter>();
+        emitter.maxEnergy = 0.5f;
+        ParticleController controller = go.AddComponent<ParticleController>();
+        ParticleController.ParticleEmiterHandler handler = new ParticleController.ParticleEmiterHandler();
+        handler.particleSystem = emitter;
+        handler.timeActive = timeActive;
+        controller.particlesSystem = new ParticleController.ParticleEmiterHandler[] { handler };
+        return controller;
     }
 
     internal static Camera Cam(string name, string tag, float orthographicSize, Vector3 position)

@@ -42,6 +42,21 @@ internal sealed class Run
     /// <summary>The lines that `show NAME` printed, in order.</summary>
     internal string[] Shown(string name) { return Lines.Where(l => l.StartsWith(name + ": ")).ToArray(); }
 
+    /// <summary>The numbers of "name=(x, y, z)" in a shown line.</summary>
+    internal static float[] Vector(string shown, string name)
+    {
+        string inside = shown.Split(name + "=(")[1].Split(')')[0];
+        return inside.Split(", ").Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+    }
+
+    /// <summary>The text of a shown line.</summary>
+    internal static string Text(string shown) { return shown.Split("text=\"")[1].Split('"')[0]; }
+
+    internal static float Distance(float[] a, float[] b)
+    {
+        return (float)Math.Sqrt(a.Zip(b, (x, y) => (x - y) * (x - y)).Sum());
+    }
+
     internal int Count(string line) { return Lines.Count(l => l == line); }
 
     internal void Has(string line) { Assert.Contains(line, Lines); }

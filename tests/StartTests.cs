@@ -25,13 +25,13 @@ public class StartTests
     {
         Run first = new Run().Start("frames 2;tap Music Button;tap Sound Button;show MusicAudioSource;show AudioSource0");
 
-        Assert.EndsWith("volume=0", first.Shown("MusicAudioSource")[0]);
-        Assert.EndsWith("volume=0", first.Shown("AudioSource0")[0]);
+        Assert.Matches(@"volume=0( |$)", first.Shown("MusicAudioSource")[0]);
+        Assert.Matches(@"volume=0( |$)", first.Shown("AudioSource0")[0]);
         Assert.Contains("<SoundOn>false</SoundOn><MusicOn>false</MusicOn>", first.SaveFile);
 
         Run second = new Run(first.Folder).Start("frames 2;show Music Button;show MusicAudioSource");
         Assert.EndsWith("sprite=MusicOff", second.Shown("Music Button")[0]);
-        Assert.EndsWith("volume=0", second.Shown("MusicAudioSource")[0]);
+        Assert.Matches(@"volume=0( |$)", second.Shown("MusicAudioSource")[0]);
     }
 
     [Fact]
@@ -71,10 +71,11 @@ public class StartTests
     [Fact]
     public void ATapOnASettledCardLoadsItsLevelButNotDuringADrag()
     {
-        Run run = new Run().Start("tap 1 - Play Button;frames 60;drag 40;frames 60;show LevelCard01;tap LevelCard01/CardBackgroundTop;frames 40");
+        Run run = new Run().Start("tap 1 - Play Button;frames 60;drag 40;frames 60;show LevelCard01;drag -150;frames 60;tap LevelCard02/CardBackgroundTop;frames 40");
 
         Assert.StartsWith("LevelCard01: count=1 ", run.Shown("LevelCard01")[0]);
-        Assert.True(Array.IndexOf(run.Lines, "scene Level01") > Array.IndexOf(run.Lines, run.Shown("LevelCard01")[0]));
+        Assert.True(Array.IndexOf(run.Lines, "scene Level02") > Array.IndexOf(run.Lines, run.Shown("LevelCard01")[0]));
+        run.Has("[Flurry] logEvent PlayedLevel_eLevel02 False");
     }
 
     [Fact]
