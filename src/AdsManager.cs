@@ -84,6 +84,17 @@ public class AdsManager : MonoBehaviour
 
     public static void HideBanner( bool destroy )
     {
+        if ( useMobClix )
+        {
+            if ( destroy )
+            {
+                MobclixBinding.destroyBanner();
+            }
+            else
+            {
+                MobclixBinding.hideBanner( true );
+            }
+        }
     }
 
     //Optional Methods

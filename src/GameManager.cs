@@ -94,17 +94,28 @@ public class GameManager : MonoBehaviour
         if ( !Blackboard.gameState.HasPurchasedGame )
         {
             AdsManager.InitAds();
+            AdsManager.SubscribeToAdsEvents();
         }
     }
 
     void OnEnable()
     {
         AdsManager.SubscribeToAdsEvents();
+        GameCenterManager.playerAuthenticated += playerAuthenticated;
+        GameCenterManager.scoresForPlayerIdLoaded += scoresForPlayerIdLoaded;
+        StoreKitManager.purchaseSuccessfulEvent += purchaseSucceeded;
+        StoreKitManager.purchaseCancelledEvent += purchaseCancelled;
+        StoreKitManager.purchaseFailedEvent += purchaseFailed;
     }
 
     void OnDisable()
     {
         AdsManager.UnsubscribeFromAdsEvents();
+        GameCenterManager.playerAuthenticated -= playerAuthenticated;
+        GameCenterManager.scoresForPlayerIdLoaded -= scoresForPlayerIdLoaded;
+        StoreKitManager.purchaseSuccessfulEvent -= purchaseSucceeded;
+        StoreKitManager.purchaseCancelledEvent -= purchaseCancelled;
+        StoreKitManager.purchaseFailedEvent -= purchaseFailed;
     }
 	
     public void Update()
@@ -117,6 +128,11 @@ public class GameManager : MonoBehaviour
 
 	public void PurchaseFullVersion ()
 	{
+		if ( !isPurchasing )
+		{
+			isPurchasing = true;
+			StoreKitBinding.purchaseProduct( inAppProductName, 1 );
+		}
 	}
 
     public void UploadAndStoreScore( int levelIndex, int score )
@@ -259,9 +275,9 @@ public class GameManager : MonoBehaviour
                     else if ( score.value < Blackboard.gameState.LevelDataList[i].score )
                     {
                         Debug.Log( "UPLOADING HIGHER STORED SCORES" );
-                        // The server value is lower than the stored best, so UploadAndStoreScore
-                        // leaves local data alone and reports score.value.
-                        GetInstance().UploadAndStoreScore( i, score.value );
+                        // The server value is lower than the stored best, so the stored best is
+                        // reported again.
+                        GetInstance().UploadAndStoreScore( i, Blackboard.gameState.LevelDataList[i].score );
                     }
 
                     break;
@@ -335,6 +351,7 @@ public class GameManager : MonoBehaviour
 	void purchaseSucceeded( string productId)
 	{
 		Logger.Log ("purchased product: " + productId);
+		purchaseSuccessfulAction();
 	}
 
 	void restoreTransactionsFailed( string error )

@@ -37,6 +37,15 @@ internal sealed class Run
         return this;
     }
 
+    /// <summary>As Start, but inside this process after <paramref name="prepare"/> has made the test's own calls.</summary>
+    internal Run StartInProcess(string commands, Action<InProcess> prepare)
+    {
+        InProcess run = new InProcess();
+        prepare(run);
+        Output = run.Run(Folder, commands.Replace(";", "\n") + "\n");
+        return this;
+    }
+
     internal string[] Lines { get { return Output.Split('\n').Select(l => l.TrimEnd('\r')).ToArray(); } }
 
     /// <summary>The lines that `show NAME` printed, in order.</summary>

@@ -18,6 +18,16 @@ public static class MobclixBinding
         ServiceCallbacks.Later(MobclixAndroidManager.OnAdDidLoad);
     }
 
+    public static void hideBanner(bool hidden)
+    {
+        ServiceCallbacks.Print("Mobclix", "hideBanner", hidden);
+    }
+
+    public static void destroyBanner()
+    {
+        ServiceCallbacks.Print("Mobclix", "destroyBanner");
+    }
+
     public static void setRefreshTime(float seconds)
     {
         ServiceCallbacks.Print("Mobclix", "setRefreshTime", seconds);
