@@ -118,7 +118,8 @@ internal static class Level
         Transform torso = Part("torso", "Torso", pelvis, true, 0f, 0.5f, new Vector3(0.5f, 0.6f, 0.3f));
         Part("neck", "Head", torso, true, 0f, 0.5f, new Vector3(0.3f, 0.3f, 0.3f));
         Part("leftArm", "Arm", torso, true, -0.45f, 0.15f, new Vector3(0.4f, 0.15f, 0.15f));
-        Part("rightArm", "Arm", torso, true, 0.45f, 0.15f, new Vector3(0.4f, 0.15f, 0.15f));
+        Transform rightArm = Part("rightArm", "Arm", torso, true, 0.45f, 0.15f, new Vector3(0.4f, 0.15f, 0.15f));
+        Part("suitcase", "Suitcase", rightArm, true, 0.2f, -0.2f, new Vector3(0.3f, 0.25f, 0.1f));
         Part("leftLeg", "Leg", pelvis, true, -0.15f, -0.45f, new Vector3(0.15f, 0.6f, 0.15f));
         Part("rightLeg", "Leg", pelvis, true, 0.15f, -0.45f, new Vector3(0.15f, 0.6f, 0.15f));
         Kit.Particles("FireParticleContainer", pelvis, 0f, 0f, 0f, 1f);

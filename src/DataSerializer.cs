@@ -65,10 +65,11 @@ public class DataSerializer
 				String dataString = sr.ReadToEnd();
 				sr.Close();
 				
-				// Only XmlException is caught here; other exceptions reach the caller.
+				// A save that is not a GameState document makes the serializer throw
+				// InvalidOperationException; other exceptions reach the caller.
 				try{
 				gameState = (GameState)DataSerializer.DeserializeObject(dataString);
-				}catch (XmlException){
+				}catch (InvalidOperationException){
 					Debug.Log("Savegame is broken, creating a new one");
 					gameState = new GameState();
 				}
