@@ -91,7 +91,6 @@ namespace UnityEngine
             contact.point = point;
             contact.normal = normal;
             contact.thisCollider = self;
-            contact.otherCollider = other;
             Engine.SendMessage(self.gameObject, "OnCollisionEnter", new Collision(other.gameObject, relativeVelocity, impulse, new ContactPoint[] { contact }), true);
         }
 

@@ -17,7 +17,6 @@ namespace UnityEngine
         public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
         public static float Round(float f) { return (float)Math.Round(f); }
         public static float Max(float a, float b) { return a > b ? a : b; }
-        public static float Min(float a, float b) { return a < b ? a : b; }
         public static float Clamp(float value, float min, float max) { return value < min ? min : (value > max ? max : value); }
         public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
@@ -88,7 +87,6 @@ namespace UnityEngine
         public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
         public static Vector3 Cross(Vector3 a, Vector3 b) { return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x); }
         public static float SqrMagnitude(Vector3 v) { return v.sqrMagnitude; }
-        public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
         public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
 

@@ -325,7 +325,6 @@ namespace UnityEngine
 
         public Transform root { get { return m_Parent == null ? this : m_Parent.root; } }
 
-        public int childCount { get { return m_Children.Count; } }
         public int GetChildCount() { return m_Children.Count; }
         public Transform GetChild(int index) { return m_Children[index]; }
 

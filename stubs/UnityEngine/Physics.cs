@@ -50,7 +50,6 @@ namespace UnityEngine
         public Vector3 point;
         public Vector3 normal;
         public Collider thisCollider;
-        public Collider otherCollider;
     }
 
     public class Collision

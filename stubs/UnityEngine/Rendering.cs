@@ -227,13 +227,11 @@ namespace UnityEngine
     {
         public string clip;
         public bool isPlaying { get; private set; }
-        public string playing { get; private set; }
 
         public bool Play() { return Play(clip); }
 
         public bool Play(string name)
         {
-            playing = name;
             isPlaying = name != null;
             return isPlaying;
         }

@@ -47,7 +47,6 @@ public class exSpriteFont : exPlane, ITextSize
 
     public string text = string.Empty;
     public Vector2 scale = new Vector2(1f, 1f);
-    public Color topColor = Color.white;
     public Color botColor = Color.white;
 
     Vector2 ITextSize.TextSize { get { return TextMetrics.Measure(text, glyphWidth * scale.x, lineHeight * scale.y); } }
@@ -58,15 +57,10 @@ public class exSpriteFont : exPlane, ITextSize
 
 public class exSpriteAnimation : MonoBehaviour
 {
-    /// <summary>The clip last played, and whether it still plays.</summary>
-    public string playing;
+    /// <summary>Whether a clip plays; there is nothing to animate.</summary>
     public bool isPlaying;
 
-    public void Play(string name)
-    {
-        playing = name;
-        isPlaying = true;
-    }
+    public void Play(string name) { isPlaying = true; }
 
     public void Stop() { isPlaying = false; }
 }
