@@ -22,10 +22,9 @@ namespace UnityEngine
         private static readonly List<GameObject> objects = new List<GameObject>();
         private static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         private static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        private static readonly List<KeyValuePair<MonoBehaviour, KeyValuePair<string, float>>> invokes = new List<KeyValuePair<MonoBehaviour, KeyValuePair<string, float>>>();
+        private static readonly List<Invocation> invokes = new List<Invocation>();
         private static readonly List<Object> pendingDestroy = new List<Object>();
-        private static readonly List<KeyValuePair<string, AsyncOperation>> pendingAdditive = new List<KeyValuePair<string, AsyncOperation>>();
-        private static readonly List<int> pendingAdditiveFrames = new List<int>();
+        private static readonly List<AsyncOperation> pendingAdditive = new List<AsyncOperation>();
         private static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
         internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         internal static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
@@ -235,9 +234,20 @@ namespace UnityEngine
                 if (co.owner == (object)owner) co.done = true;
         }
 
+        private sealed class Invocation
+        {
+            internal MonoBehaviour owner;
+            internal string method;
+            internal float time;
+        }
+
         internal static void Invoke(MonoBehaviour owner, string method, float delay)
         {
-            invokes.Add(new KeyValuePair<MonoBehaviour, KeyValuePair<string, float>>(owner, new KeyValuePair<string, float>(method, Time.time + delay)));
+            Invocation call = new Invocation();
+            call.owner = owner;
+            call.method = method;
+            call.time = Time.time + delay;
+            invokes.Add(call);
         }
 
         internal static void Destroy(Object obj)
@@ -382,8 +392,9 @@ namespace UnityEngine
         internal static AsyncOperation LoadLevelAdditiveAsync(string name)
         {
             AsyncOperation op = new AsyncOperation();
-            pendingAdditive.Add(new KeyValuePair<string, AsyncOperation>(name, op));
-            pendingAdditiveFrames.Add(Time.frameCount);
+            op.scene = name;
+            op.frame = Time.frameCount;
+            pendingAdditive.Add(op);
             return op;
         }
 
@@ -414,11 +425,11 @@ namespace UnityEngine
             foreach (Coroutine co in coroutines.ToArray())
                 if (!co.done && Ready(co)) Advance(co);
             coroutines.RemoveAll(co => co.done);
-            foreach (var call in invokes.ToArray())
+            foreach (Invocation call in invokes.ToArray())
             {
-                if (call.Value.Value > Time.time) continue;
+                if (call.time > Time.time) continue;
                 invokes.Remove(call);
-                if (!call.Key.destroyed) Send(call.Key, call.Value.Key, null, false);
+                if (!call.owner.destroyed) Send(call.owner, call.method, null, false);
             }
             EndFrame();
             Input.EndFrame();
@@ -438,15 +449,12 @@ namespace UnityEngine
                 pendingLoad = null;
                 LoadScene(name, false);
             }
-            for (int i = 0; i < pendingAdditive.Count; i++)
+            foreach (AsyncOperation load in pendingAdditive.ToArray())
             {
-                if (pendingAdditiveFrames[i] >= Time.frameCount) continue;
-                KeyValuePair<string, AsyncOperation> load = pendingAdditive[i];
-                pendingAdditive.RemoveAt(i);
-                pendingAdditiveFrames.RemoveAt(i);
-                i--;
-                LoadScene(load.Key, true);
-                load.Value.isDone = true;
+                if (load.frame >= Time.frameCount) continue;
+                pendingAdditive.Remove(load);
+                LoadScene(load.scene, true);
+                load.isDone = true;
             }
         }
 

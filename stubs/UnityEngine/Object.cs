@@ -371,6 +371,9 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
+        internal string scene;
+        internal int frame;
+
         public bool isDone { get; internal set; }
     }
 }
