@@ -60,8 +60,8 @@ internal static class Menus
         menu.backgroundGameObject = Kit.Obj("Background", null, 0f, 0f, 30f);
         menu.backGameObject = Kit.Button("Back Button", ui, -18f, 32f, 10f, 16f, 8f).gameObject;
         menu.buyGameObject = Kit.Button("Buy Button", ui, 18f, 32f, 10f, 16f, 8f).gameObject;
-        menu.musicGameObject = Kit.Toggle("Music Button", ui, -18f, -30f, 10f, "MusicOn", "MusicOff").gameObject;
-        menu.soundGameObject = Kit.Toggle("Sound Button", ui, 18f, -30f, 10f, "SoundFXOn", "SoundFXOff").gameObject;
+        menu.musicGameObject = Kit.Toggle("Music Button", ui, -18f, -34f, 10f, "MusicOn", "MusicOff").gameObject;
+        menu.soundGameObject = Kit.Toggle("Sound Button", ui, 18f, -34f, 10f, "SoundFXOn", "SoundFXOff").gameObject;
         menu.popUpBuyGameObject = PopUpBuy(ui, 0f, 0f, 5f);
         menu.levelCardList = new MenuLevelSelect.LevelCardData[12];
         for (int i = 0; i < 12; i++)

@@ -31,9 +31,9 @@ public class LevelCard
         leaderboardPosLabel.gameObject.SetActiveRecursively( false );
         positionTitle.gameObject.SetActiveRecursively( false );
 
-        // Only the load button gets a touch handler; buy and ranking touches are not wired in this
-        // constructor.
+        // The load and buy buttons get touch handlers; the ranking button is hidden by the menu.
         loadLevelButton.onTouch += new SpriteButton.TouchHandler( this.LoadLevelButtonOnTouch );
+        buyButton.onTouch += new SpriteButton.TouchHandler( this.BuyButtonOnTouch );
     }
 
     private void LoadLevelButtonOnTouch( DeviceInput _touchInfo )

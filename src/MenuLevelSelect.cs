@@ -108,9 +108,13 @@ public class MenuLevelSelect : Scene
 			
 			m_levelCardList.Add(card);
 
-            // Every card is unlocked here whatever the purchase state; locking is decided by
-            // GetRemainingDays in LoadLevel.
-            card.SetUnlocked();
+            // An unpaid player's card stays locked until its set of levels opens; LoadLevel
+            // refuses a card with remaining days.
+            int remainingDays = Blackboard.gameState.HasPurchasedGame ? 0 : Blackboard.GetLevelLockedRemainingDays(i);
+            if (remainingDays > 0)
+                card.SetRemainingDays(remainingDays);
+            else
+                card.SetUnlocked();
 			
 			// Disable gui
 			card.levelCard.transform.FindChild("PositionTitleText").gameObject.SetActiveRecursively(false);

@@ -84,6 +84,33 @@ public class ServiceTests
     }
 
     [Fact]
+    public void UnpaidCardsOpenThreeLevelsEveryThreeDaysAndALockedCardOffersTheBuyPopUp()
+    {
+        Run fresh = new Run().Start(ToLevelSelect + "show LevelCard03/LockedButton;show LevelCard04/LockedDaysText;show LevelCard12/LockedDaysText;" +
+            "drag -643;frames 60;tap LevelCard04/CardBackgroundTop;frames 30;tap LevelCard04/LockedButton;show PopUpBuy;tap CancelBuyButton;show PopUpBuy");
+        Assert.Contains("active=False", fresh.Shown("LevelCard03/LockedButton")[0]);
+        Assert.EndsWith("active=True position=(235.0, 10.0, -1.0) text=\"3\"", fresh.Shown("LevelCard04/LockedDaysText")[0]);
+        Assert.EndsWith("text=\"9\"", fresh.Shown("LevelCard12/LockedDaysText")[0]);
+        Assert.DoesNotContain("scene Level04", fresh.Lines);
+        Assert.Contains("active=True", fresh.Shown("PopUpBuy")[0]);
+        Assert.Contains("active=False", fresh.Shown("PopUpBuy")[1]);
+
+        Run week = new Run(Seed(delegate(GameState state)
+        {
+            state.FirstExecution = false;
+            state.FirstPlayedDate = DateTime.Today.AddDays(-7);
+        })).Start(ToLevelSelect + "show LevelCard07;show LevelCard10/LockedDaysText;show LevelCard01/LockedDaysText;show LevelCard04/LockedDaysText");
+        Assert.Contains("position=(0.0, 0.0, 0.0)", week.Shown("LevelCard07")[0]);
+        Assert.EndsWith("position=(235.0, 10.0, -1.0) text=\"2\"", week.Shown("LevelCard10/LockedDaysText")[0]);
+        Assert.EndsWith("position=(460.0, 10.0, -1.0) text=\"5\"", week.Shown("LevelCard01/LockedDaysText")[0]);
+        Assert.EndsWith("text=\"8\"", week.Shown("LevelCard04/LockedDaysText")[0]);
+
+        Run paid = new Run(Seed(state => state.HasPurchasedGame = true)).Start(ToLevelSelect + "show LevelCard12/LockedButton;show LevelCard12");
+        Assert.Contains("active=False", paid.Shown("LevelCard12/LockedButton")[0]);
+        Assert.Contains("position=(825.0, 0.0, 0.0)", paid.Shown("LevelCard12")[0]);
+    }
+
+    [Fact]
     public void AdsStartForUnpaidPlayersWithAFullScreenAdAtLevelStartAndEveryFifthRetry()
     {
         Run unpaid = new Run().Start(Play + "tap HudRetryButton;tap HudRetryButton;tap HudRetryButton;tap HudRetryButton;show pelvis;tap HudRetryButton;frames 2");
