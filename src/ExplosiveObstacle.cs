@@ -28,7 +28,7 @@ public class ExplosiveObstacle : Obstacle
 			pc.Activate( true );
 		}
 
-		CollisionHandler ch = GetComponent<CollisionHandler>();
+		CollisionHandler ch = go.GetComponent<CollisionHandler>();
 		if ( ch == null || !ch.hasBrokenJoint() )
 		{
 			Transform parent = go.transform.parent;

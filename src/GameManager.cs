@@ -164,9 +164,8 @@ public class GameManager : MonoBehaviour
         if ( GameCenterBinding.isGameCenterAvailable() && GameCenterBinding.isPlayerAuthenticated() )
         {
             GameCenterBinding.reportScore( score, leaderboardNames[levelIndex] );
-            // totalScore stays 0 when the score is not a new best, so in that case a total of 0 is
-            // reported.
-            GameCenterBinding.reportScore( totalScore, leaderboardNames[leaderboardNames.Length - 1] );
+            // The stored total is reported whether or not the score is a new best.
+            GameCenterBinding.reportScore( Blackboard.gameState.LevelDataList[12].score, leaderboardNames[leaderboardNames.Length - 1] );
         }
     }
 

@@ -114,6 +114,18 @@ public class LevelTests
         Assert.Equal("1280", Run.Text(lower.Shown("FinalScoresValue")[0]));
         Assert.Contains("scale=(0.0, 0.0, 0.0)", lower.Shown("NewRecord")[0]);
         Assert.Equal("2000", Run.Text(lower.Shown("NewRecordText")[0]));
+        lower.Has("[GameCenter] reportScore 2000 Total");
+    }
+
+    [Fact]
+    public void TheBarrelsFireLightsOnlyWhatIsStillJoinedToTheStruckPart()
+    {
+        const string Fires = "show torso/FireParticleContainer/Emitter;show pelvis/FireParticleContainer/Emitter";
+        Run severed = new Run().Start(Play + Swipe + "hit rightArm 40;hit rightArm 5 ExplosiveObstacle;" + Fires);
+        Assert.All(severed.Lines.Where(l => l.Contains("/Emitter: ")), l => Assert.Contains("active=False", l));
+
+        Run joined = new Run().Start(Play + Swipe + "hit leftArm 5 ExplosiveObstacle;" + Fires);
+        Assert.All(joined.Lines.Where(l => l.Contains("/Emitter: ")), l => Assert.Contains("active=True", l));
     }
 
     [Fact]
