@@ -24,13 +24,15 @@ internal static class Menus
 
     private static void MainMenuScene()
     {
-        Kit.Cam("Main Camera", "MainCamera", 102f, new Vector3(0f, 0f, -10f));
+        Kit.Cam("Main Camera", "MainCamera", 5f, new Vector3(0f, 0f, -10f)).gameObject.AddComponent<CameraFixer>();
         MainMenu menu = new GameObject("Main Node").AddComponent<MainMenu>();
         menu.playList = Kit.PlayList();
         menu.gameManagerPrefab = gameManagerPrefab;
         menu.popUpBuyGameObject = PopUpBuy(null, 0f, 0f, -5f);
         menu.splash = Kit.Shade("Splash", null, 0f, 0f, -8f, Color.white);
         menu.tomb = Kit.Obj("Tomb", null, 0f, 70f, 0f);
+        Flickering eye = Kit.Obj("Eye", menu.tomb.transform, 0f, 0f, -1f).AddComponent<Flickering>();
+        eye.parpado = Kit.Obj("Eyelid", eye.transform, 0f, 0f, 0f);
         menu.playButton = Kit.Button("1 - Play Button", null, 0f, 30f, 0f, 60f, 16f);
         menu.rankingButton = Kit.Button("2 - Ranking Button", null, 0f, 5f, 0f, 60f, 16f);
         menu.rankingValue = Kit.Font("RankingValue", null, 0f, -10f, 0f, "none");
@@ -86,8 +88,13 @@ internal static class Menus
     {
         Kit.Cam("Main Camera", "MainCamera", 102f, new Vector3(0f, 0f, -10f));
         SpriteButton button = Kit.Button("Button", null, 0f, -40f, 0f, 60f, 16f);
-        LocalizableText label = Kit.Font("Label", null, 0f, 40f, 0f, string.Empty).gameObject.AddComponent<LocalizableText>();
-        label.keyText = second ? "CORE_TEST2_TITLE" : "CORE_TEST_TITLE";
+        GameObject label = Kit.Font("Label", null, 0f, 40f, 0f, string.Empty).gameObject;
+        if (second)
+        {
+            label.AddComponent<FixedSpriteFont>().drawableZone = new Vector2(100f, 40f);
+            label.AddComponent<LocalizableFixedText>().keyText = "CORE_TEST2_TITLE";
+        }
+        else label.AddComponent<LocalizableText>().keyText = "CORE_TEST_TITLE";
         GameObject core = new GameObject(second ? "TestCore2" : "TestCore");
         if (second) core.AddComponent<TestCore2>().button = button;
         else core.AddComponent<TestCore>().button = button;

@@ -5,7 +5,7 @@ using Xunit;
 /// <summary>The jobs of a level, played from the start: main menu, level selection, a card tap.</summary>
 public class LevelTests
 {
-    private const string Play = "tap 1 - Play Button;frames 60;tap LevelCard01/CardBackgroundTop;frames 60;";
+    private const string Play = "frames 1;tap 1 - Play Button;frames 60;tap LevelCard01/CardBackgroundTop;frames 60;";
     private const string Swipe = "swipe 0.5 0.2 0.5 0.9;";
 
     [Fact]

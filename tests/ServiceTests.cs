@@ -5,7 +5,7 @@ using Xunit;
 /// <summary>The jobs that reach the phone services: purchase, leaderboards, the unlock reminder, ads, analytics.</summary>
 public class ServiceTests
 {
-    private const string ToLevelSelect = "tap 1 - Play Button;frames 60;";
+    private const string ToLevelSelect = "frames 1;tap 1 - Play Button;frames 60;";
     private const string Play = ToLevelSelect + "tap LevelCard01/CardBackgroundTop;frames 60;";
 
     private static string Seed(Action<GameState> change)

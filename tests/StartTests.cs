@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Xunit;
 
 /// <summary>The jobs that run from the start: main menu, level selection, the test scenes, quitting.</summary>
@@ -7,7 +8,7 @@ public class StartTests
     [Fact]
     public void StartShowsTheMenuFadesTheSplashAndStartsTheServices()
     {
-        Run run = new Run().Start("frames 70;show Splash;frames 10;show Splash;show GameManager;quit");
+        Run run = new Run().Start("frames 70;show Splash;frames 10;show Splash;show GameManager;" + string.Concat(Enumerable.Repeat("frames 1;show Eyelid;", 210)) + "quit");
 
         run.Has("scene MainMenu");
         Assert.Contains("active=True", run.Shown("Splash")[0]);
@@ -16,6 +17,7 @@ public class StartTests
         run.Has("[GameCenter] authenticateLocalPlayer");
         run.Has("[Flurry] startSession YOUR_FLURRY_APPLICATION_ID");
         Assert.Contains(run.Lines, l => l.StartsWith("[Mobclix] createBannerAndroid"));
+        Assert.Matches("0(1){1,4}0", string.Concat(run.Shown("Eyelid").Select(l => l.Contains("active=True") ? 1 : 0))); // the eyelid blinks
         Assert.Contains("<FirstExecution>false</FirstExecution>", run.SaveFile);
         Assert.Contains("<FirstPlayedDate>" + DateTime.Today.ToString("yyyy-MM-dd") + "T00:00:00</FirstPlayedDate>", run.SaveFile);
     }
@@ -37,7 +39,7 @@ public class StartTests
     [Fact]
     public void PlayGoesThroughTheTransitionAndBackReturnsToTheMenu()
     {
-        Run run = new Run().Start("tap 1 - Play Button;tap 1 - Play Button;show LoadingScene;show DefaultTransition(Clone);" +
+        Run run = new Run().Start("frames 1;tap 1 - Play Button;tap 1 - Play Button;show LoadingScene;show DefaultTransition(Clone);" +
             "frames 8;show Fade;frames 60;show LoadingScene;tap Back Button;frames 75;show GameManager");
 
         Assert.StartsWith("LoadingScene: count=1 ", run.Shown("LoadingScene")[0]);
@@ -61,7 +63,7 @@ public class StartTests
         Blackboard.gameState.LevelDataList[1].score = 1234;
         Blackboard.SaveGame();
 
-        Run run = new Run(folder).Start("tap 1 - Play Button;frames 60;show LevelCard02/ScoreText;drag -150;show Main Camera;frames 60;show Main Camera");
+        Run run = new Run(folder).Start("frames 1;tap 1 - Play Button;frames 60;show LevelCard02/ScoreText;drag -150;show Main Camera;frames 60;show Main Camera");
 
         Assert.EndsWith("text=\"1234\"", run.Shown("LevelCard02/ScoreText")[0]);
         Assert.InRange(float.Parse(run.Shown("Main Camera")[0].Split("position=(")[1].Split(',')[0], System.Globalization.CultureInfo.InvariantCulture), 52.5f, 60f);
@@ -71,7 +73,7 @@ public class StartTests
     [Fact]
     public void ATapOnASettledCardLoadsItsLevelButNotDuringADrag()
     {
-        Run run = new Run().Start("tap 1 - Play Button;frames 60;drag 40;frames 60;show LevelCard01;drag -150;frames 60;tap LevelCard02/CardBackgroundTop;frames 40");
+        Run run = new Run().Start("frames 1;tap 1 - Play Button;frames 60;drag 40;frames 60;show LevelCard01;drag -150;frames 60;tap LevelCard02/CardBackgroundTop;frames 40");
 
         Assert.StartsWith("LevelCard01: count=1 ", run.Shown("LevelCard01")[0]);
         Assert.True(Array.IndexOf(run.Lines, "scene Level02") > Array.IndexOf(run.Lines, run.Shown("LevelCard01")[0]));
@@ -84,7 +86,7 @@ public class StartTests
         Run run = new Run().Start("frames 2;show Label;tap Button;frames 60;show Label;tap Button;frames 60", "CoreTest");
 
         Assert.EndsWith("text=\"Core test\"", run.Shown("Label")[0]);
-        Assert.EndsWith("text=\"Core test two\"", run.Shown("Label")[1]);
+        Assert.Contains("text=\"Core test\ntwo\n\"", run.Output); // wrapped to the zone
         Assert.Equal(new[] { "scene CoreTest", "scene empty", "scene CoreTest2", "scene empty", "scene CoreTest" },
             Array.FindAll(run.Lines, l => l.StartsWith("scene ")));
     }
