@@ -17,6 +17,16 @@ public class ServiceTests
         return folder;
     }
 
+    /// <summary>A save of a player who first played that many days ago.</summary>
+    private static string FirstPlayedDaysAgo(int days)
+    {
+        return Seed(delegate(GameState state)
+        {
+            state.FirstExecution = false;
+            state.FirstPlayedDate = DateTime.Today.AddDays(-days);
+        });
+    }
+
     [Fact]
     public void BuyOpensThePopUpAsksTheStoreAndOnlyAPaidAnswerUnlocks()
     {
@@ -72,11 +82,7 @@ public class ServiceTests
         Run first = new Run().Start(ToLevelSelect);
         first.Has("[LocalNotifications] scheduleNotification " + DateTime.Today.AddDays(3).ToString("yyyy-MM-dd") + " 00:00 New levels unlocked!");
 
-        Run later = new Run(Seed(delegate(GameState state)
-        {
-            state.FirstExecution = false;
-            state.FirstPlayedDate = DateTime.Today.AddDays(-4);
-        })).Start(ToLevelSelect);
+        Run later = new Run(FirstPlayedDaysAgo(4)).Start(ToLevelSelect);
         later.Has("[LocalNotifications] scheduleNotification " + DateTime.Today.AddDays(2).ToString("yyyy-MM-dd") + " 00:00 New levels unlocked!");
 
         Run paid = new Run(Seed(state => state.HasPurchasedGame = true)).Start(ToLevelSelect);
@@ -95,11 +101,7 @@ public class ServiceTests
         Assert.Contains("active=True", fresh.Shown("PopUpBuy")[0]);
         Assert.Contains("active=False", fresh.Shown("PopUpBuy")[1]);
 
-        Run week = new Run(Seed(delegate(GameState state)
-        {
-            state.FirstExecution = false;
-            state.FirstPlayedDate = DateTime.Today.AddDays(-7);
-        })).Start(ToLevelSelect + "show LevelCard07;show LevelCard10/LockedDaysText;show LevelCard01/LockedDaysText;show LevelCard04/LockedDaysText");
+        Run week = new Run(FirstPlayedDaysAgo(7)).Start(ToLevelSelect + "show LevelCard07;show LevelCard10/LockedDaysText;show LevelCard01/LockedDaysText;show LevelCard04/LockedDaysText");
         Assert.Contains("position=(0.0, 0.0, 0.0)", week.Shown("LevelCard07")[0]);
         Assert.EndsWith("position=(235.0, 10.0, -1.0) text=\"2\"", week.Shown("LevelCard10/LockedDaysText")[0]);
         Assert.EndsWith("position=(460.0, 10.0, -1.0) text=\"5\"", week.Shown("LevelCard01/LockedDaysText")[0]);
