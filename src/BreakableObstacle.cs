@@ -35,7 +35,7 @@ public class BreakableObstacle : Obstacle
                 // Aplicar fuerza sobre el zombi (de momento es un explosion force)
                 if (contact.thisCollider.rigidbody != null)
                 {
-                    contact.thisCollider.rigidbody.AddExplosionForce(additionalForce, contact.normal, -contact.normal.magnitude);
+                    contact.thisCollider.rigidbody.AddExplosionForce(additionalForce, contact.point, contact.normal.magnitude);
                 }
 
                 // Sonido de cristal rompiéndose

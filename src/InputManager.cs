@@ -64,7 +64,7 @@ public class InputManager : MonoBehaviour {
 		if( ignoreInput == false )
 		{
 			// Check if we have any input in this frame
-			for( int i = 0; i < getTouchCount(); i++ )
+			for( int i = 0; i < getTouchCount() && i < touchesBuffer.Length; i++ )
 			{
 				DeviceInput currentTouch = getTouch( i );
 			
@@ -148,6 +148,7 @@ public class InputManager : MonoBehaviour {
 								isDragging = false;
 								draggableScript.DragEndAction( currentTouch );
 								draggableScript = null;
+								initialToucheableScript = null;
 							}
 						}
 						else
@@ -218,6 +219,7 @@ public class InputManager : MonoBehaviour {
 								isDragging = false;
 								draggableScript.DragEndAction( currentTouch );
 								draggableScript = null;
+								initialToucheableScript = null;
 							}
 						}
 						else

@@ -78,7 +78,7 @@ public class MusicManager : MonoBehaviour
                 {
                     newSong = playList[UnityEngine.Random.Range( 0, playList.Count )];
                 } 
-                while ( newSong == audioSource.clip );
+                while ( newSong == audioSource.clip && playList.Exists( song => song != audioSource.clip ) );
             }
             // Ther is only one song already play that song again
             else if ( playList.Count == 1 )
@@ -145,9 +145,6 @@ public class MusicManager : MonoBehaviour
         {
             // Stop any animation on the audioSource
             iTween.Stop( gameObject );
-            // Captured before the fade-out starts, so the fade-in goes back to the volume in use
-            // at the time of the call.
-            float currentVolume = this.audioSource.volume;          
 
             // if we received fadeTime stop the audioSource
             if ( fadeTime > 0 )
@@ -162,7 +159,7 @@ public class MusicManager : MonoBehaviour
             this.audioSource.Play();
 
             // Fade in audio
-            if ( fadeTime > 0 )iTween.ValueTo( gameObject, iTween.Hash( "from", 0f, "to", currentVolume, "time", fadeTime, "onupdatetarget", gameObject, "onupdate", "updateVolume" ) );
+            if ( fadeTime > 0 )iTween.ValueTo( gameObject, iTween.Hash( "from", 0f, "to", 1f, "time", fadeTime, "onupdatetarget", gameObject, "onupdate", "updateVolume" ) );
         }
         
         // Wait until next frame

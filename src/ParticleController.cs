@@ -110,12 +110,14 @@ public class ParticleController : MonoBehaviour
 			{
 				// Bitwise | tests both sides; a numberOfRepetitions of 0 lets the emitter repeat
 				// with no limit.
-				if ( particlesSystem[ childIndex ].currentRepetitions >= 0 |
+				if ( particlesSystem[ childIndex ].currentRepetitions > 0 |
 					particlesSystem[ childIndex ].numberOfRepetitions == 0 )
 				{
 					particlesSystem[ childIndex ].currentRepetitions--;
 					yield return new WaitForSeconds( particlesSystem[ childIndex ].timeOff );
 					StartCoroutine( ActivateChild( childIndex, false ) );
+					// The child stays on for the repetition just started.
+					yield break;
 				}
 			}
 			// With a limit of 0 the counter only goes below zero, so it never equals 0 and the
@@ -175,6 +177,7 @@ public class ParticleController : MonoBehaviour
 
 						if ( active )
 						{
+							particlesSystem[ i ].currentRepetitions = particlesSystem[ i ].numberOfRepetitions;
 							StartCoroutine( ActivateChild( i, false ) );
 							alreadyLaunched = true;
 						}

@@ -16,7 +16,7 @@ public class TouchProbe : MonoBehaviour, IToucheable, IDraggable
     public void DragEndAction(DeviceInput touch) { calls.Add("dropped"); }
 }
 
-/// <summary>The rules of the game's components: particles, buttons and input, the HUD, the ragdoll, sound and music.</summary>
+/// <summary>The rules of the game's components: particles, buttons and input, the HUD, the ragdoll, the glass, sound and music.</summary>
 public class ComponentRuleTests
 {
     [Fact]
@@ -30,21 +30,24 @@ public class ComponentRuleTests
         handler.currentRepetitions = 2;
         handler.timeOff = 0.1f;
 
-        sparks.Activate(true);
-        Scene.Frames(12);
-        Assert.False(handler.particleSystem.enabled);
-        int runs = 0;
-        bool emitting = false;
-        for (int frame = 0; frame < 300 && sparks.gameObject.active; frame++)
+        for (int activation = 0; activation < 2; activation++)
         {
-            EngineHost.Step();
-            bool now = handler.particleSystem.enabled && handler.particleSystem.emit;
-            if (now && !emitting) runs++;
-            emitting = now;
+            sparks.Activate(true);
+            Scene.Frames(12);
+            Assert.False(handler.particleSystem.enabled);
+            int runs = 0;
+            bool emitting = false;
+            for (int frame = 0; frame < 300 && sparks.gameObject.active; frame++)
+            {
+                EngineHost.Step();
+                bool now = handler.particleSystem.enabled && handler.particleSystem.emit;
+                if (now && !emitting) runs++;
+                emitting = now;
+            }
+            Assert.Equal(3, runs); // the first run and two repetitions, each time it is activated
+            Assert.False(sparks.gameObject.active);
+            Assert.False(sparks.isActive);
         }
-        Assert.Equal(2, runs);
-        Assert.False(sparks.gameObject.active);
-        Assert.False(sparks.isActive);
 
         ParticleController once = Scene.Particles(new GameObject("Once"), 0f, 0.1f);
         once.destructOnFinish = true;
@@ -130,6 +133,12 @@ public class ComponentRuleTests
         Touch(TouchPhase.Moved, -90f);
         Touch(TouchPhase.Ended, -90f);
         Assert.Equal(new[] { "down", "drag", "dragging", "dropped" }, a.calls);
+
+        a.calls.Clear();
+        Touch(TouchPhase.Began, 100f);
+        Touch(TouchPhase.Ended, 100f);
+        Assert.Empty(a.calls);
+        Assert.Equal(new[] { "down", "up" }, b.calls);
     }
 
     [Fact]
@@ -220,6 +229,31 @@ public class ComponentRuleTests
     }
 
     [Fact]
+    public void BrokenGlassPushesThePartAwayFromWhereItStruck()
+    {
+        Scene.Fresh();
+        BreakableObstacle glass = Scene.Obj("Glass", null, 10f).AddComponent<BreakableObstacle>();
+        BoxCollider pane = glass.gameObject.AddComponent<BoxCollider>();
+        glass.prefabCristals = EngineHost.Asset(delegate
+        {
+            GameObject cristals = new GameObject("Cristals");
+            cristals.AddComponent<ParticleAnimator>();
+            return cristals;
+        });
+        glass.breakSound = new AudioClip("Glass", 0.8f);
+        glass.additionalForce = 50f;
+        Rigidbody part = Body("part", null);
+        part.transform.position = new Vector3(9f, 0f, 0f);
+        part.gameObject.AddComponent<FixedJoint>();
+        part.gameObject.AddComponent<CollisionHandler>().listener += glass.Collide;
+
+        EngineHost.ReportCollision(part.gameObject.AddComponent<BoxCollider>(), pane, -Vector3.right, -Vector3.right, new Vector3(9.5f, 0f, 0f), -Vector3.right);
+
+        Assert.False(glass.gameObject.active);
+        Assert.True(part.velocity.x < 0f && part.velocity.y == 0f, "pushed from the contact point: " + part.velocity);
+    }
+
+    [Fact]
     public void AnEleventhSoundTakesTheLeastRecentlyUsedSourceAndBadVolumesAreRefused()
     {
         Object.Destroy(SoundManager.Instance.gameObject);
@@ -269,5 +303,17 @@ public class ComponentRuleTests
         Scene.Frames(10);
         Assert.Same(songs[1], music.audioSource.clip);
         Assert.True(music.audioSource.isPlaying);
+        music.playList.Add(songs[1]);
+        System.Threading.Tasks.Task stepping = System.Threading.Tasks.Task.Run(() => Scene.Frames(10));
+        bool repeated = stepping.Wait(5000);
+        if (!repeated) music.playList[0] = songs[0]; // ends a pick that never ends, so no frame runs on beside the next test
+        stepping.Wait(5000);
+        Assert.True(repeated, "the same song twice in the list repeats");
+        Assert.True(music.audioSource.isPlaying);
+
+        music.setVolume(0.5f);
+        music.playMusic(new AudioClip("Long", 100f), true, 1f);
+        Scene.Frames(60);
+        Assert.Equal(0.5f, music.audioSource.volume, 3); // a cross-fade ends at the set volume
     }
 }
