@@ -26,8 +26,7 @@ public class LevelCard
 
         highestScoreLabel.text = highestScore.ToString();
         positionTitle = levelCard.transform.FindChild( "PositionTitleText" ).gameObject.GetComponent<exSpriteFont>();
-        // The position label and its title start hidden, and SetLeaderboardPosition only sets
-        // text, so they are never shown again here.
+        // The position label and its title start hidden until SetLeaderboardPosition gets a rank.
         leaderboardPosLabel.gameObject.SetActiveRecursively( false );
         positionTitle.gameObject.SetActiveRecursively( false );
 
@@ -97,10 +96,12 @@ public class LevelCard
 
     public void SetLeaderboardPosition( int leaderboardPosition )
     {
-        // A position of 0 means no rank, so the label keeps its previous text.
+        // A position of 0 means no rank, so the label keeps its previous text and visibility.
         if ( leaderboardPosition != 0 )
         {
             leaderboardPosLabel.text = leaderboardPosition.ToString();
+            leaderboardPosLabel.gameObject.SetActiveRecursively( true );
+            positionTitle.gameObject.SetActiveRecursively( true );
         }
     }
 

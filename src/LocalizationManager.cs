@@ -100,7 +100,7 @@ public class LocalizationManager : ScriptableObject
 					string line_text = reader.ReadLine();
 					if (line_text != null)
 					{
-						// A row with fewer columns than the language index throws IndexOutOfRange.
+						// A row with fewer columns than the language index gets an empty text.
 						string[] args = line_text.Split(TextFileSplitter.ToCharArray());
 						key = args[0];
 						// On a duplicate key the first row is kept and later ones are skipped.
@@ -110,7 +110,7 @@ public class LocalizationManager : ScriptableObject
 						}
 						else
 						{
-							string translated_Text = args[currentLanguageIndex];
+							string translated_Text = currentLanguageIndex < args.Length ? args[currentLanguageIndex] : string.Empty;
 							textTable.Add(key, translated_Text);
 						}
 					} 

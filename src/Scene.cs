@@ -33,11 +33,11 @@ public class Scene : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Saves when the app resumes, not when it pauses, and never in the editor.
+	/// Saves when the app pauses, as the system may end it while paused, and never in the editor.
 	/// </summary>
 	protected void OnApplicationPause( bool paused )
 	{
-		if( !paused && !Application.isEditor )
+		if( paused && !Application.isEditor )
 		{
 			Blackboard.SaveGame();
 		}

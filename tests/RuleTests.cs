@@ -87,6 +87,8 @@ public class RuleTests
         Assert.Equal("Hola", texts.GetText("HELLO"));
         Assert.Equal("Vacio", texts.GetText("EMPTY"));
         Assert.Equal(2, texts.GetTextLines("LINES"));
+        Assert.Equal("SHORT", texts.GetText("SHORT"));
+        Assert.Equal("Despues", texts.GetText("AFTER"));
 
         Assert.True(texts.LoadLanguage("ENGLISH"));
         Assert.False(texts.LoadLanguage("en"));

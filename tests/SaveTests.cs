@@ -41,4 +41,23 @@ public class SaveTests
         Assert.False(loaded.SoundOn);
         Assert.False(loaded.MusicOn);
     }
+
+    [Fact]
+    public void PausingTheAppSavesTheGame()
+    {
+        UseFreshDataFolder();
+        Type sceneType = typeof(DataSerializer).Assembly.GetType("Scene");
+        GameObject go = new GameObject("Scene");
+        go.active = false;
+        Component scene = go.AddComponent(sceneType);
+        sceneType.GetField("playList").SetValue(scene, new AudioClip[] { new AudioClip("Song", 60f) });
+        go.active = true;
+        Blackboard.gameState.LevelDataList[4].score = 777;
+
+        sceneType.GetMethod("OnApplicationPause", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(scene, new object[] { true });
+
+        GameState saved;
+        DataSerializer.Load(out saved);
+        Assert.Equal(777, saved.LevelDataList[4].score);
+    }
 }

@@ -59,7 +59,7 @@ public class ServiceTests
     {
         string folder = Seed(state => state.LevelDataList[2].score = 5000);
 
-        Run run = new Run(folder).StartInProcess("frames 5;show RankingValue;" + ToLevelSelect + "show LevelCard02/ScoreText;show LevelCard03/ScoreText;quit", delegate(InProcess game)
+        Run run = new Run(folder).StartInProcess("frames 5;show RankingValue;" + ToLevelSelect + "show LevelCard02/ScoreText;show LevelCard03/ScoreText;show LevelCard02/PositionText;show LevelCard01/PositionText;quit", delegate(InProcess game)
         {
             game.Call("GameCenterBinding", "reportScore", 9000L, "zombie_level_2");
             game.Call("GameCenterBinding", "reportScore", 100L, "zombie_level_3");
@@ -71,6 +71,9 @@ public class ServiceTests
         run.Has("[GameCenter] reportScore 5000 zombie_level_3");
         Assert.Equal("9000", Run.Text(run.Shown("LevelCard02/ScoreText")[0]));
         Assert.Equal("5000", Run.Text(run.Shown("LevelCard03/ScoreText")[0]));
+        Assert.Contains("active=True", run.Shown("LevelCard02/PositionText")[0]);
+        Assert.Equal("1", Run.Text(run.Shown("LevelCard02/PositionText")[0]));
+        Assert.Contains("active=False", run.Shown("LevelCard01/PositionText")[0]);
         Assert.Contains("<LevelData><score>9000</score>", run.SaveFile);
         Assert.Equal(2, run.Count("[GameCenter] retrieveScoresForPlayerId G:local Total"));
         run.Has("[GameCenter] retrieveScoresForPlayerId G:local all");
