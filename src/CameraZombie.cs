@@ -144,7 +144,7 @@ public class CameraZombie : MonoBehaviour
 			{
 				accumSlowMotionTime += Time.deltaTime;
 				if ( accumSlowMotionTime >= totalSlowMotionTime )
-					Time.timeScale = Mathf.Lerp( Time.timeScale, 1, Time.time );
+					Time.timeScale = Mathf.Lerp( Time.timeScale, 1, ( accumSlowMotionTime - totalSlowMotionTime ) / totalSlowMotionTimeRecovering );
 				else
 				{
 					Time.timeScale = lowerTimeScale;

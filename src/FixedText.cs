@@ -201,7 +201,7 @@ public abstract class FixedText : MonoBehaviour {
 				foreach(string s in wordList) {
 					float lineLength = getWordLenghtInPixels(textLine+" "+s);
 					// A word wider than the zone is never broken; it starts a line of its own.
-					if(lineLength > drawableZone.x) {
+					if(lineLength > drawableZone.x && textLine != string.Empty) {
 						newText += textLine + "\n";
 						textLine = s;
 					} else {

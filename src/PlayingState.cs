@@ -842,9 +842,8 @@ public class PlayingState : MonoBehaviour
 			go.active = true;
 			go.transform.localScale = Vector3.one;
 			activeBloodDecals.RemoveAt(0);
-			// Inserts at Count - 1 after the removal, so the reused decal goes just before the
-			// last entry, not at the end.
-			activeBloodDecals.Insert(activeBloodDecals.Count - 1, go);
+			// The reused decal goes to the end, as the newest.
+			activeBloodDecals.Add(go);
 			return go;
 		}
 		

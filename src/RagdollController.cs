@@ -425,7 +425,7 @@ public class RagdollController : MonoBehaviour
 	public bool isAttachedToParent( GameObject son, string parentName )
 	{
 		Joint joint = son.GetComponent<Joint>();
-		if( joint != null )
+		if( joint != null && joint.connectedBody != null )
 		{
 			if ( joint.connectedBody.name == parentName )
 			{

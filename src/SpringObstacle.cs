@@ -17,7 +17,7 @@ public class SpringObstacle : Obstacle
 	/// </summary>
 	bool enableForce = true;
 
-	public void OnDrawGizmo()
+	public void OnDrawGizmos()
 	{
 		Gizmos.DrawLine( transform.position, transform.up * 1000);
 	}
