@@ -22,8 +22,8 @@ public class ComponentRuleTests
     [Fact]
     public void ParticlesWaitRunTheirRepetitionsSwitchOffAndThePoolIsARing()
     {
-        Scene.Fresh();
-        ParticleController sparks = Scene.Particles(new GameObject("Sparks"), 0.5f, 0.2f);
+        SceneBuilder.Fresh();
+        ParticleController sparks = SceneBuilder.Particles(new GameObject("Sparks"), 0.5f, 0.2f);
         ParticleController.ParticleEmiterHandler handler = sparks.particlesSystem[0];
         handler.repeatable = true;
         handler.numberOfRepetitions = 2;
@@ -33,7 +33,7 @@ public class ComponentRuleTests
         for (int activation = 0; activation < 2; activation++)
         {
             sparks.Activate(true);
-            Scene.Frames(12);
+            SceneBuilder.Frames(12);
             Assert.False(handler.particleSystem.enabled);
             int runs = 0;
             bool emitting = false;
@@ -49,16 +49,16 @@ public class ComponentRuleTests
             Assert.False(sparks.isActive);
         }
 
-        ParticleController once = Scene.Particles(new GameObject("Once"), 0f, 0.1f);
+        ParticleController once = SceneBuilder.Particles(new GameObject("Once"), 0f, 0.1f);
         once.destructOnFinish = true;
         once.Activate(true);
-        Scene.Frames(30);
+        SceneBuilder.Frames(30);
         Assert.True(once == null);
 
         GameObject prefab = EngineHost.Asset(delegate
         {
             GameObject dust = new GameObject("Dust");
-            Scene.Particles(dust, 0f, 0.1f);
+            SceneBuilder.Particles(dust, 0f, 0.1f);
             return dust;
         });
         ParticleControllerPool pool = new ParticleControllerPool(3, prefab, new GameObject("Pool"));
@@ -72,11 +72,11 @@ public class ComponentRuleTests
     [Fact]
     public void ButtonsKeepTheirStateForAnUnknownSpriteAndTogglesWrapRound()
     {
-        Scene.Fresh();
-        exAtlas atlas = Scene.Atlas("Play", "Play Click", "On", "Off", "Mute");
-        SpriteButton button = Scene.Button<SpriteButton>("Play", null, atlas, "Play");
+        SceneBuilder.Fresh();
+        exAtlas atlas = SceneBuilder.Atlas("Play", "Play Click", "On", "Off", "Mute");
+        SpriteButton button = SceneBuilder.Button<SpriteButton>("Play", null, atlas, "Play");
         button.buttonClickName = "Gone";
-        ToggleButton toggle = Scene.Button<ToggleButton>("Toggle", null, atlas, "On");
+        ToggleButton toggle = SceneBuilder.Button<ToggleButton>("Toggle", null, atlas, "On");
         toggle.buttonStates = new List<string> { "On", "Off", "Mute" };
         EngineHost.Step();
 
@@ -107,13 +107,13 @@ public class ComponentRuleTests
     [Fact]
     public void ATouchLiftedOverAnotherObjectCancelsAndADragsEndIsNotAClick()
     {
-        Scene.Fresh();
-        Camera cam = Scene.Obj("Camera", null, 0f).AddComponent<Camera>();
+        SceneBuilder.Fresh();
+        Camera cam = SceneBuilder.Obj("Camera", null, 0f).AddComponent<Camera>();
         cam.transform.position = new Vector3(0f, 0f, -10f);
         cam.orthographic = true;
         cam.orthographicSize = 480f;
         InputManager.Instance.inputCamera = cam;
-        TouchProbe a = Scene.Obj("A", null, -100f).AddComponent<TouchProbe>(), b = Scene.Obj("B", null, 100f).AddComponent<TouchProbe>();
+        TouchProbe a = SceneBuilder.Obj("A", null, -100f).AddComponent<TouchProbe>(), b = SceneBuilder.Obj("B", null, 100f).AddComponent<TouchProbe>();
         a.gameObject.AddComponent<BoxCollider>().size = new Vector3(50f, 50f, 1f);
         b.gameObject.AddComponent<BoxCollider>().size = new Vector3(50f, 50f, 1f);
 
@@ -144,12 +144,12 @@ public class ComponentRuleTests
     [Fact]
     public void HudIconsHurryOutPastSixAndAnEleventhIsDropped()
     {
-        Scene.Fresh();
+        SceneBuilder.Fresh();
         GameObject prefab = EngineHost.Asset(delegate
         {
             GameObject icon = new GameObject("Icon");
-            icon.AddComponent<exSprite>().atlas = Scene.Atlas("ArmHit");
-            Scene.Obj("Points", icon.transform, 0f).AddComponent<exSpriteFont>();
+            icon.AddComponent<exSprite>().atlas = SceneBuilder.Atlas("ArmHit");
+            SceneBuilder.Obj("Points", icon.transform, 0f).AddComponent<exSpriteFont>();
             return icon;
         });
         GameObject hud = new GameObject("Hud");
@@ -170,14 +170,14 @@ public class ComponentRuleTests
     [Fact]
     public void ThePauseMenuIgnoresTapsWhileItSlides()
     {
-        Scene.Fresh();
-        exAtlas atlas = Scene.Atlas("Button", "On", "Off");
+        SceneBuilder.Fresh();
+        exAtlas atlas = SceneBuilder.Atlas("Button", "On", "Off");
         Hud hud = EngineHost.Asset(() => new GameObject("Hud").AddComponent<Hud>());
         GameObject menu = new GameObject("PauseMenu");
-        SpriteButton resume = Scene.Button<SpriteButton>("PauseMenuReturnButton", menu.transform, atlas, "Button");
-        SpriteButton quit = Scene.Button<SpriteButton>("PauseMenuQuitButton", menu.transform, atlas, "Button");
+        SpriteButton resume = SceneBuilder.Button<SpriteButton>("PauseMenuReturnButton", menu.transform, atlas, "Button");
+        SpriteButton quit = SceneBuilder.Button<SpriteButton>("PauseMenuQuitButton", menu.transform, atlas, "Button");
         foreach (string toggle in new[] { "PauseMenuSoundButton", "PauseMenuMusicButton" })
-            Scene.Button<ToggleButton>(toggle, menu.transform, atlas, "On").buttonStates = new List<string> { "On", "Off" };
+            SceneBuilder.Button<ToggleButton>(toggle, menu.transform, atlas, "On").buttonStates = new List<string> { "On", "Off" };
         PauseMenu pause = new PauseMenu(hud, menu);
         EngineHost.Step();
 
@@ -195,13 +195,13 @@ public class ComponentRuleTests
 
     private static Rigidbody Body(string name, Transform parent)
     {
-        return Scene.Obj(name, parent, 0f).AddComponent<Rigidbody>();
+        return SceneBuilder.Obj(name, parent, 0f).AddComponent<Rigidbody>();
     }
 
     [Fact]
     public void IgnoredNamesPruneTheRagdollAndRipBlocksNeedAsManyReleases()
     {
-        Scene.Fresh();
+        SceneBuilder.Fresh();
         GameObject zombie = new GameObject("zombie");
         Rigidbody pelvis = Body("pelvis", zombie.transform);
         Rigidbody arm = Body("arm", pelvis.transform), hand = Body("hand", arm.transform), leg = Body("leg", pelvis.transform);
@@ -231,8 +231,8 @@ public class ComponentRuleTests
     [Fact]
     public void BrokenGlassPushesThePartAwayFromWhereItStruck()
     {
-        Scene.Fresh();
-        BreakableObstacle glass = Scene.Obj("Glass", null, 10f).AddComponent<BreakableObstacle>();
+        SceneBuilder.Fresh();
+        BreakableObstacle glass = SceneBuilder.Obj("Glass", null, 10f).AddComponent<BreakableObstacle>();
         BoxCollider pane = glass.gameObject.AddComponent<BoxCollider>();
         glass.prefabCristals = EngineHost.Asset(delegate
         {
@@ -300,11 +300,11 @@ public class ComponentRuleTests
 
         music.playList.Clear();
         music.playList.Add(songs[1]);
-        Scene.Frames(10);
+        SceneBuilder.Frames(10);
         Assert.Same(songs[1], music.audioSource.clip);
         Assert.True(music.audioSource.isPlaying);
         music.playList.Add(songs[1]);
-        System.Threading.Tasks.Task stepping = System.Threading.Tasks.Task.Run(() => Scene.Frames(10));
+        System.Threading.Tasks.Task stepping = System.Threading.Tasks.Task.Run(() => SceneBuilder.Frames(10));
         bool repeated = stepping.Wait(5000);
         if (!repeated) music.playList[0] = songs[0]; // ends a pick that never ends, so no frame runs on beside the next test
         stepping.Wait(5000);
@@ -313,7 +313,7 @@ public class ComponentRuleTests
 
         music.setVolume(0.5f);
         music.playMusic(new AudioClip("Long", 100f), true, 1f);
-        Scene.Frames(60);
+        SceneBuilder.Frames(60);
         Assert.Equal(0.5f, music.audioSource.volume, 3); // a cross-fade ends at the set volume
     }
 }

@@ -106,7 +106,7 @@ public class RuleTests
     [Fact]
     public void FixedTextWrapsToTheZoneOrScalesDownToFitIt()
     {
-        Scene.Fresh();
+        SceneBuilder.Fresh();
         FixedSpriteFont text = new GameObject("Text").AddComponent<FixedSpriteFont>();
         exSpriteFont font = text.GetComponent<exSpriteFont>();
 
@@ -175,7 +175,7 @@ public class RuleTests
     [Fact]
     public void AnAndroidPlayerGetsMediumQualityWithDecals()
     {
-        Scene.Fresh();
+        SceneBuilder.Fresh();
         GameObject cam = new GameObject("Camera");
         MobileBloom bloom = cam.AddComponent<MobileBloom>();
         bloom.enabled = false;

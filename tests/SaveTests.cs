@@ -46,15 +46,14 @@ public class SaveTests
     public void PausingTheAppSavesTheGame()
     {
         UseFreshDataFolder();
-        Type sceneType = typeof(DataSerializer).Assembly.GetType("Scene");
         GameObject go = new GameObject("Scene");
         go.active = false;
-        Component scene = go.AddComponent(sceneType);
-        sceneType.GetField("playList").SetValue(scene, new AudioClip[] { new AudioClip("Song", 60f) });
+        Scene scene = go.AddComponent<Scene>();
+        scene.playList = new AudioClip[] { new AudioClip("Song", 60f) };
         go.active = true;
         Blackboard.gameState.LevelDataList[4].score = 777;
 
-        sceneType.GetMethod("OnApplicationPause", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(scene, new object[] { true });
+        typeof(Scene).GetMethod("OnApplicationPause", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(scene, new object[] { true });
 
         GameState saved;
         DataSerializer.Load(out saved);

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>Builds small scenes in this process for the rule tests, on the engine stand-in.</summary>
-internal static class Scene
+internal static class SceneBuilder
 {
     /// <summary>Loads an empty scene: every object not kept on load is gone.</summary>
     internal static void Fresh()
