@@ -5,13 +5,10 @@ using Xunit;
 /// <summary>The jobs of a level, played from the start: main menu, level selection, a card tap.</summary>
 public class LevelTests
 {
-    private const string Play = "frames 1;tap 1 - Play Button;frames 60;tap LevelCard01/CardBackgroundTop;frames 60;";
-    private const string Swipe = "swipe 0.5 0.2 0.5 0.9;";
-
     [Fact]
     public void ASwipeLaunchesTheZombieAlongTheCameraAndAShortOrSlowOneDoesNot()
     {
-        Run run = new Run().Start(Play + "swipe 0.5 0.5 0.5 0.55;show pelvis;drag 300;show pelvis;show Main Camera;" + Swipe +
+        Run run = new Run().Start(Run.Play + "swipe 0.5 0.5 0.5 0.55;show pelvis;drag 300;show pelvis;show Main Camera;" + Run.Swipe +
             "show pelvis;frames 1;show SoundManager;show LaunchEffect(Clone)");
 
         string[] pelvis = run.Shown("pelvis");
@@ -31,7 +28,7 @@ public class LevelTests
     public void HitsScoreByPartForceAndComboWhichFallsBackAndPeaksInThunder()
     {
         string thunder = string.Concat(Enumerable.Repeat("hit neck 2;hit neck 2;hit neck 2;frames 4;hit neck 2;", 7));
-        Run run = new Run().Start(Play + Swipe + "hit neck 5;show HudIcon(Clone)/Points;show ComboMultiplier;" +
+        Run run = new Run().Start(Run.Play + Run.Swipe + "hit neck 5;show HudIcon(Clone)/Points;show ComboMultiplier;" +
             "hit leftArm 5;hit leftArm 5;hit leftArm 5;show HudIcon(Clone);show HudScore;frames 90;show HudScore;show ComboMultiplier;" +
             "hit neck 2;" + thunder + "show Beam1");
 
@@ -47,7 +44,7 @@ public class LevelTests
     [Fact]
     public void AHardHitBreaksALimbAndAHarderOneSeversItInSlowMotion()
     {
-        Run run = new Run().Start(Play + Swipe + "hit leftArm 16;show HudIcon(Clone)/Points;show HudIcon(Clone);show leftArm;" +
+        Run run = new Run().Start(Run.Play + Run.Swipe + "hit leftArm 16;show HudIcon(Clone)/Points;show HudIcon(Clone);show leftArm;" +
             "hit rightArm 40;frames 1;show rightArm;show BloodSplat(Clone);frames 150;show FinalScores;frames 150;show FinalScores");
 
         Assert.Equal("9120", Run.Text(run.Shown("HudIcon(Clone)/Points")[0]));
@@ -63,7 +60,7 @@ public class LevelTests
     [Fact]
     public void EachObstacleDoesItsPart()
     {
-        Run parts = new Run().Start(Play + Swipe + "hit leftLeg 5 SpikesObstacle;show SpikesObstacle;show HudIcon(Clone)/Points;frames 60;" +
+        Run parts = new Run().Start(Run.Play + Run.Swipe + "hit leftLeg 5 SpikesObstacle;show SpikesObstacle;show HudIcon(Clone)/Points;frames 60;" +
             "hit pelvis 5 SpringObstacle;show pelvis;show SpringObstacle;frames 31;show SpringObstacle;frames 60;" +
             "hit torso 5 BreakableObstacle;show BreakableObstacle;show ComboMultiplier;show HudIcon(Clone)");
         Assert.Contains("kinematic=True joint=leftLeg", parts.Shown("SpikesObstacle")[0]);
@@ -75,19 +72,19 @@ public class LevelTests
         Assert.Equal("x2", Run.Text(parts.Shown("ComboMultiplier")[0]));
         Assert.Contains("sprite=Cristals", parts.Shown("HudIcon(Clone)")[0]);
 
-        Run barrel = new Run().Start(Play + Swipe + "hit torso 5 ExplosiveObstacle;show ExplosiveObstacle;show FireParticleContainer;show torso;frames 220;show FinalScoresValue");
+        Run barrel = new Run().Start(Run.Play + Run.Swipe + "hit torso 5 ExplosiveObstacle;show ExplosiveObstacle;show FireParticleContainer;show torso;frames 220;show FinalScoresValue");
         Assert.Contains("active=False", barrel.Shown("ExplosiveObstacle")[0]);
         Assert.Contains("active=True", barrel.Shown("FireParticleContainer")[0]);
         Assert.DoesNotContain("velocity=(0.0, 0.0, 0.0)", barrel.Shown("torso")[0]);
         Assert.Equal("1375", Run.Text(barrel.Shown("FinalScoresValue")[0])); // 1000 for the blast, 25 each 0.3 s of fire
 
-        Run blades = new Run().Start(Play + Swipe + "trigger BladesObstacle torso;show BladesBase;frames 160;show BladesBase;show torso;frames 100;show FinalScoresValue");
+        Run blades = new Run().Start(Run.Play + Run.Swipe + "trigger BladesObstacle torso;show BladesBase;frames 160;show BladesBase;show torso;frames 100;show FinalScoresValue");
         Assert.Contains("joint=torso", blades.Shown("BladesBase")[0]);
         Assert.DoesNotContain("joint=", blades.Shown("BladesBase")[1]);
         Assert.DoesNotContain("velocity=(0.0, 0.0, 0.0)", blades.Shown("torso")[0]);
         Assert.Equal("1500", Run.Text(blades.Shown("FinalScoresValue")[0]));
 
-        Run crusher = new Run().Start(Play + Swipe + "trigger CrusherObstacle torso;frames 16;show TapObstacleButton;tap TapObstacleButton;tap TapObstacleButton;" +
+        Run crusher = new Run().Start(Run.Play + Run.Swipe + "trigger CrusherObstacle torso;frames 16;show TapObstacleButton;tap TapObstacleButton;tap TapObstacleButton;" +
             "frames 150;show TapObstacleButton;show torso;frames 100;show FinalScoresValue");
         Assert.Contains("position=(1000.0, -53.0, 0.0)", crusher.Shown("TapObstacleButton")[0]);
         Assert.Contains("position=(1000.0, -260.0, 0.0)", crusher.Shown("TapObstacleButton")[1]);
@@ -98,7 +95,7 @@ public class LevelTests
     [Fact]
     public void TheRoundEndsAtRestAndStoresAndReportsTheBest()
     {
-        Run first = new Run().Start(Play + Swipe + "hit neck 5;frames 170;show FinalScoresValue;frames 70;show FinalScoresValue;show NewRecord;show NewRecordText;" +
+        Run first = new Run().Start(Run.Play + Run.Swipe + "hit neck 5;frames 170;show FinalScoresValue;frames 70;show FinalScoresValue;show NewRecord;show NewRecordText;" +
             "tap ResultsMenuButton;frames 60");
         int counting = int.Parse(Run.Text(first.Shown("FinalScoresValue")[0]));
         Assert.InRange(counting, 1, 1999);
@@ -110,7 +107,7 @@ public class LevelTests
         Assert.StartsWith("<LevelData><score>2000</score>", first.SaveFile.Split("<LevelDataList>")[1]);
         Assert.EndsWith("<LevelData><score>2000</score><rank>0</rank></LevelData></LevelDataList>", first.SaveFile.Split("<SoundOn>")[0]);
 
-        Run lower = new Run(first.Folder).Start(Play + Swipe + "hit neck 4;frames 260;show FinalScoresValue;show NewRecord;show NewRecordText");
+        Run lower = new Run(first.Folder).Start(Run.Play + Run.Swipe + "hit neck 4;frames 260;show FinalScoresValue;show NewRecord;show NewRecordText");
         Assert.Equal("1280", Run.Text(lower.Shown("FinalScoresValue")[0]));
         Assert.Contains("scale=(0.0, 0.0, 0.0)", lower.Shown("NewRecord")[0]);
         Assert.Equal("2000", Run.Text(lower.Shown("NewRecordText")[0]));
@@ -121,19 +118,19 @@ public class LevelTests
     public void TheBarrelsFireLightsOnlyWhatIsStillJoinedToTheStruckPart()
     {
         const string Fires = "show torso/FireParticleContainer/Emitter;show pelvis/FireParticleContainer/Emitter";
-        Run severed = new Run().Start(Play + Swipe + "hit rightArm 40;hit rightArm 5 ExplosiveObstacle;" + Fires);
+        Run severed = new Run().Start(Run.Play + Run.Swipe + "hit rightArm 40;hit rightArm 5 ExplosiveObstacle;" + Fires);
         Assert.All(severed.Lines.Where(l => l.Contains("/Emitter: ")), l => Assert.Contains("active=False", l));
 
-        Run joined = new Run().Start(Play + Swipe + "hit leftArm 5 ExplosiveObstacle;" + Fires);
+        Run joined = new Run().Start(Run.Play + Run.Swipe + "hit leftArm 5 ExplosiveObstacle;" + Fires);
         Assert.All(joined.Lines.Where(l => l.Contains("/Emitter: ")), l => Assert.Contains("active=True", l));
     }
 
     [Fact]
     public void RetryFromTheHudOrTheResultsResetsTheRound()
     {
-        Run run = new Run().Start(Play + Swipe + "hit rightArm 40;hit leftLeg 5 SpikesObstacle;hit torso 5 ExplosiveObstacle;frames 5;" +
+        Run run = new Run().Start(Run.Play + Run.Swipe + "hit rightArm 40;hit leftLeg 5 SpikesObstacle;hit torso 5 ExplosiveObstacle;frames 5;" +
             "tap HudRetryButton;frames 2;show rightArm;show pelvis;show HudScore;show ComboMultiplier;show SpikesObstacle;show ExplosiveObstacle;show HudIcon(Clone);" +
-            Swipe + "frames 160;show FinalScores;tap ResultsRetryButton;frames 2;show FinalScores;show HudRetryButton;show pelvis");
+            Run.Swipe + "frames 160;show FinalScores;tap ResultsRetryButton;frames 2;show FinalScores;show HudRetryButton;show pelvis");
 
         Assert.Contains("joint=torso", run.Shown("rightArm")[0]);
         Assert.Contains("position=(0.0, 0.8, 0.0)", run.Shown("pelvis")[0]);
@@ -152,7 +149,7 @@ public class LevelTests
     [Fact]
     public void PauseStopsTimeResumeRestartsItAndQuitSavesAndLeaves()
     {
-        Run run = new Run().Start(Play + Swipe + "hit neck 5;tap HudMenuButton;frames 20;show PauseMenu;frames 150;show FinalScores;show ComboMultiplier;" +
+        Run run = new Run().Start(Run.Play + Run.Swipe + "hit neck 5;tap HudMenuButton;frames 20;show PauseMenu;frames 150;show FinalScores;show ComboMultiplier;" +
             "tap PauseMenuSoundButton;tap PauseMenuMusicButton;show AudioSource0;show MusicAudioSource;tap PauseMenuReturnButton;frames 20;show PauseMenu;" +
             "frames 60;show ComboMultiplier;tap HudMenuButton;frames 20;tap PauseMenuQuitButton;frames 60");
 
@@ -170,24 +167,21 @@ public class LevelTests
     [Fact]
     public void TheHelpScreenShowsOnTheFirstThreeLevelsPlayedAndItsButtonRemovesIt()
     {
-        string folder = SaveTests.UseFreshDataFolder();
-        Blackboard.gameState = new GameState();
-        Blackboard.gameState.HelpScreenCounter = 2;
-        Blackboard.SaveGame();
+        string folder = SaveTests.Seed(state => state.HelpScreenCounter = 2);
 
-        Run third = new Run(folder).Start(Play + "show HelpScreen(Clone);tap HelpScreen(Clone)/AcceptBuyButton;frames 1;show HelpScreen(Clone);" +
+        Run third = new Run(folder).Start(Run.Play + "show HelpScreen(Clone);tap HelpScreen(Clone)/AcceptBuyButton;frames 1;show HelpScreen(Clone);" +
             "tap HudMenuButton;frames 20;tap PauseMenuQuitButton;frames 60");
         Assert.StartsWith("HelpScreen(Clone): count=1 ", third.Shown("HelpScreen(Clone)")[0]);
         Assert.Equal("HelpScreen(Clone): count=0", third.Shown("HelpScreen(Clone)")[1]);
 
-        Run fourth = new Run(folder).Start(Play + "show HelpScreen(Clone)");
+        Run fourth = new Run(folder).Start(Run.Play + "show HelpScreen(Clone)");
         Assert.Equal("HelpScreen(Clone): count=0", fourth.Shown("HelpScreen(Clone)")[0]);
     }
 
     [Fact]
     public void TheCameraOrbitsWithBothButtonsAndKeepsInFrontOfWalls()
     {
-        Run run = new Run().Start(Play + "show pelvis;show Main Camera;drag 200 both;frames 30;show Main Camera;show pelvis");
+        Run run = new Run().Start(Run.Play + "show pelvis;show Main Camera;drag 200 both;frames 30;show Main Camera;show pelvis");
 
         float[] pelvis = Run.Vector(run.Shown("pelvis")[0], "position");
         float[] before = Run.Vector(run.Shown("Main Camera")[0], "position"), after = Run.Vector(run.Shown("Main Camera")[1], "position");

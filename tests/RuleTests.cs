@@ -197,8 +197,7 @@ public class RuleTests
     public void ASuitcaseNeverScoresPointsAreClampedAndTheComboStopsAtTwenty()
     {
         string blocks = string.Concat(System.Linq.Enumerable.Repeat("hit torso 2;hit torso 2;hit torso 2;frames 4;hit torso 2;", 8));
-        Run run = new Run().Start("frames 1;tap 1 - Play Button;frames 60;tap LevelCard01/CardBackgroundTop;frames 60;swipe 0.5 0.2 0.5 0.9;" +
-            "hit suitcase 5 NormalObstacle;hit suitcase 5;show HudIcon(Clone);hit neck 29;show HudIcon(Clone)/Points;frames 4;" + blocks + "show ComboMultiplier");
+        Run run = new Run().Start(Run.Play + Run.Swipe + "hit suitcase 5 NormalObstacle;hit suitcase 5;show HudIcon(Clone);hit neck 29;show HudIcon(Clone)/Points;frames 4;" + blocks + "show ComboMultiplier");
 
         Assert.Contains("activeCount=0 ", run.Shown("HudIcon(Clone)")[0]);
         Assert.Equal("10000", Run.Text(run.Shown("HudIcon(Clone)/Points")[0]));

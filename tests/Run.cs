@@ -7,6 +7,11 @@ using Xunit;
 /// <summary>Runs the example program, as its own process with its own save folder, and reads what it prints.</summary>
 internal sealed class Run
 {
+    /// <summary>Commands from the main menu to the level selection, to level 1, and a launching swipe.</summary>
+    internal const string ToLevelSelect = "frames 1;tap 1 - Play Button;frames 60;";
+    internal const string Play = ToLevelSelect + "tap LevelCard01/CardBackgroundTop;frames 60;";
+    internal const string Swipe = "swipe 0.5 0.2 0.5 0.9;";
+
     internal readonly string Folder;
     internal string Output = string.Empty;
 
@@ -69,6 +74,4 @@ internal sealed class Run
     internal int Count(string line) { return Lines.Count(l => l == line); }
 
     internal void Has(string line) { Assert.Contains(line, Lines); }
-
-    internal void Lacks(string line) { Assert.DoesNotContain(line, Lines); }
 }

@@ -19,6 +19,16 @@ public class SaveTests
         return folder;
     }
 
+    /// <summary>A fresh save folder holding a new GameState after <paramref name="change"/>.</summary>
+    internal static string Seed(Action<GameState> change)
+    {
+        string folder = UseFreshDataFolder();
+        Blackboard.gameState = new GameState();
+        change(Blackboard.gameState);
+        Blackboard.SaveGame();
+        return folder;
+    }
+
     [Fact]
     public void SavedGameReadsBackWithScoresAndSoundFlags()
     {

@@ -58,12 +58,9 @@ public class StartTests
     [Fact]
     public void ADragMovesTheCameraToTheNearestCardAndCardsShowTheSavedBests()
     {
-        string folder = SaveTests.UseFreshDataFolder();
-        Blackboard.gameState = new GameState();
-        Blackboard.gameState.LevelDataList[1].score = 1234;
-        Blackboard.SaveGame();
+        string folder = SaveTests.Seed(state => state.LevelDataList[1].score = 1234);
 
-        Run run = new Run(folder).Start("frames 1;tap 1 - Play Button;frames 60;show LevelCard02/ScoreText;drag -150;show Main Camera;frames 60;show Main Camera");
+        Run run = new Run(folder).Start(Run.ToLevelSelect + "show LevelCard02/ScoreText;drag -150;show Main Camera;frames 60;show Main Camera");
 
         Assert.EndsWith("text=\"1234\"", run.Shown("LevelCard02/ScoreText")[0]);
         Assert.InRange(float.Parse(run.Shown("Main Camera")[0].Split("position=(")[1].Split(',')[0], System.Globalization.CultureInfo.InvariantCulture), 52.5f, 60f);
@@ -73,7 +70,7 @@ public class StartTests
     [Fact]
     public void ATapOnASettledCardLoadsItsLevelButNotDuringADrag()
     {
-        Run run = new Run().Start("frames 1;tap 1 - Play Button;frames 60;drag 40;frames 60;show LevelCard01;drag -150;frames 60;tap LevelCard02/CardBackgroundTop;frames 40");
+        Run run = new Run().Start(Run.ToLevelSelect + "drag 40;frames 60;show LevelCard01;drag -150;frames 60;tap LevelCard02/CardBackgroundTop;frames 40");
 
         Assert.StartsWith("LevelCard01: count=1 ", run.Shown("LevelCard01")[0]);
         Assert.True(Array.IndexOf(run.Lines, "scene Level02") > Array.IndexOf(run.Lines, run.Shown("LevelCard01")[0]));
