@@ -269,11 +269,8 @@ internal static class Level
     /// <summary>One of each obstacle, along the way ahead of the zombie.</summary>
     private static void Obstacles()
     {
-        GameObject spikesObject = Block("SpikesObstacle", null, 10f, 1f, 0f, new Vector3(2f, 2f, 2f));
-        spikesObject.AddComponent<Rigidbody>();
-        SpikesObstacle spikes = spikesObject.AddComponent<SpikesObstacle>();
-        spikes.scoreExtra = 100;
-        spikes.scoreMultiplier = 2;
+        SpikesObstacle spikes = Obstacle<SpikesObstacle>("SpikesObstacle", 10f, 1f, 100, 2);
+        spikes.gameObject.AddComponent<Rigidbody>();
         spikes.spikeSpitSound = Kit.Clip("Spike", 0.5f);
 
         SpringObstacle spring = Obstacle<SpringObstacle>("SpringObstacle", 15f, 1f, 0, 1);
