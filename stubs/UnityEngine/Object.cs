@@ -321,8 +321,6 @@ namespace UnityEngine
             if (value != null) value.m_Children.Add(this);
         }
 
-        internal List<Transform> children { get { return m_Children; } }
-
         public Transform root { get { return m_Parent == null ? this : m_Parent.root; } }
 
         public int GetChildCount() { return m_Children.Count; }
