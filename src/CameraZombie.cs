@@ -111,7 +111,7 @@ public class CameraZombie : MonoBehaviour
 		transformComponent.Rotate( new Vector3( 0, 1, 0 ), cameraRot.x );
 		transformComponent.Rotate( new Vector3( 1, 0, 0 ), cameraRot.y );
 
-		if ( (bool)target )
+		if ( target )
 		{
 			transformComponent.position = new Vector3( target.position.x, target.position.y, target.position.z );
 			transformComponent.Translate( new Vector3( 0, 0, distance ) );

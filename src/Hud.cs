@@ -71,7 +71,7 @@ public class Hud : MonoBehaviour {
 		{
 			Blackboard.gameState.HelpScreenCounter++;
 			m_helpScreenInstance = (GameObject)Instantiate(m_helpScreen, m_helpScreenSpawnPosition.position, Quaternion.identity);
-			SpriteButton _helpScreenSpriteButton = ((Transform)m_helpScreenInstance.transform.FindChild("AcceptBuyButton")).GetComponent<SpriteButton>();
+			SpriteButton _helpScreenSpriteButton = m_helpScreenInstance.transform.FindChild("AcceptBuyButton").GetComponent<SpriteButton>();
 			_helpScreenSpriteButton.onTouch += removeHelpButtonOnTouch;
 		}
 
@@ -156,7 +156,7 @@ public class Hud : MonoBehaviour {
     private void removeHelpButtonOnTouch(DeviceInput _touchInfo)
     {
         if(m_helpScreenInstance != null){
-            SpriteButton _helpScreenSpriteButton = ((Transform)m_helpScreenInstance.transform.FindChild("AcceptBuyButton")).GetComponent<SpriteButton>();
+            SpriteButton _helpScreenSpriteButton = m_helpScreenInstance.transform.FindChild("AcceptBuyButton").GetComponent<SpriteButton>();
             _helpScreenSpriteButton.onTouch -= removeHelpButtonOnTouch;
 
 			// It is not necessary to call Exit scene, remove is enough because

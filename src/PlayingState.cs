@@ -394,7 +394,7 @@ public class PlayingState : MonoBehaviour
 				int scoreAux = getPartPoints(go, collision.impactForceSum.sqrMagnitude, isBroken, false);
 				if (scoreAux != -1) {
 					int totalPoints = scoreAux * multiplier + extraPoints;
-					((Obstacle)o).Collide(go, collision);
+					actObstacle.Collide(go, collision);
 					if (actObstacle as SpikesObstacle) {
 						addScore(totalPoints, Hud.TEXTURE_NAMES.Spikes);
 					} else if (actObstacle as SpringObstacle) {
