@@ -170,8 +170,8 @@ public class CameraZombie : MonoBehaviour
 		bloodSplatCast = false;
 		accumSlowMotionTime = 0;
 		Time.timeScale = 1;
-		GameObject pelvis = GameObject.Find( "zombie" );
-		Component[] components = pelvis.GetComponents( typeof( Rigidbody ) );
+		GameObject zombie = GameObject.Find( "zombie" );
+		Component[] components = zombie.GetComponents( typeof( Rigidbody ) );
 		foreach ( Rigidbody c in components )
 			c.interpolation = RigidbodyInterpolation.Interpolate;
 	}

@@ -17,14 +17,14 @@ public class Flickering : MonoBehaviour {
 		// Shows the blink object every 1.5 to 6 random seconds for 0.1 s, and the coroutine hides
 		// it again.
 		if (actualTime > maxTime && gameObject.active){
-			StartCoroutine(auxCoroutine());
+			StartCoroutine(hideEyelidCoroutine());
 			parpado.SetActiveRecursively(true);
 	        maxTime = Random.Range(1.5f, 6.0f);
 	        actualTime = 0.0f;
 		}
 	}
 	
-	private IEnumerator auxCoroutine()
+	private IEnumerator hideEyelidCoroutine()
     {
 		yield return new WaitForSeconds(0.10f);
 		parpado.SetActiveRecursively(false);

@@ -14,7 +14,7 @@ public class InitialForce : MonoBehaviour {
 
 	public GameObject particleLaunchEffect;
 
-	private ParticleController getParticleControllerForLaunch;
+	private ParticleController launchParticleController;
 
 	public Camera camera;
 	
@@ -30,7 +30,7 @@ public class InitialForce : MonoBehaviour {
 		clickedPos = new Vector2(0,0);
 
 		GameObject go = Instantiate(particleLaunchEffect, GameObject.Find("pelvis").transform.position, Quaternion.identity) as GameObject;
-		getParticleControllerForLaunch = go.GetComponent<ParticleController>();
+		launchParticleController = go.GetComponent<ParticleController>();
 	}
 
 	private Vector2 clickedPos;
@@ -40,7 +40,7 @@ public class InitialForce : MonoBehaviour {
 		return "(" + v.x + "," + v.y + ")";
 	}
 
-	Vector3 tmpV = new Vector3();
+	Vector3 uncorrectedForce = new Vector3();
 	void Update ()
 	{
 		if(Input.GetButtonDown("Fire1")) {
@@ -68,7 +68,7 @@ public class InitialForce : MonoBehaviour {
 				// This switches PlayingState to FLYING, which disables this script, so one swipe
 				// gives one launch.
 				Blackboard.playingState.setForce(initialForce );
-				getParticleControllerForLaunch.Activate(true);
+				launchParticleController.Activate(true);
 				if(Blackboard.debug) {
 					forceVector = initialForce / 300; 
 					forcePosition = Blackboard.playingState.getRagdollController().gameObject.transform.position;
@@ -96,7 +96,7 @@ public class InitialForce : MonoBehaviour {
 
 		// Keeps the force from before the angle correction so the gizmos can draw it next to the
 		// corrected one.
-		tmpV = force;
+		uncorrectedForce = force;
 		//si la fuerza no esta dentro del limite, la corrijo
 		float angleCorrection = 0;		
 		// Camera pitch in degrees, measured against the horizontal.
@@ -132,11 +132,11 @@ public class InitialForce : MonoBehaviour {
 		// the call just stored.
 		Gizmos.DrawLine(p, p +  calculateForce(new Vector2(0,1))/300);
 		Gizmos.color = Color.white;
-		Gizmos.DrawLine(p, p + tmpV/300);
+		Gizmos.DrawLine(p, p + uncorrectedForce/300);
 		
 		Gizmos.color = Color.red;
 		Gizmos.DrawLine(p, p + calculateForce(new Vector2(0,-1))/300);
 		Gizmos.color = Color.white;
-		Gizmos.DrawLine(p, p + tmpV/300);
+		Gizmos.DrawLine(p, p + uncorrectedForce/300);
 	}
 }

@@ -6,14 +6,14 @@ public class LevelCard
     /// Every named child has to exist under the card object, or the lookup fails while the card is
     /// being built.
     /// </summary>
-    public LevelCard( MenuLevelSelect menuSelect, int id, GameObject levelCardObject, string scene, int highestScore, string _laderBoardName )
+    public LevelCard( MenuLevelSelect menuSelect, int id, GameObject levelCardObject, string scene, int highestScore, string _leaderboardName )
     {
         remainingLockedDays = 0;
         levelCard = levelCardObject;
         menu = menuSelect;
         levelScene = scene;
         levelId = id;
-        laderBoardName = _laderBoardName;
+        leaderboardName = _leaderboardName;
 
         loadLevelButton = levelCard.transform.FindChild( "CardBackgroundTop" ).gameObject.GetComponent<SpriteButton>();
         buyButton = levelCard.transform.FindChild( "LockedButton" ).gameObject.GetComponent<SpriteButton>();
@@ -112,7 +112,7 @@ public class LevelCard
     public int levelId;
     public exSpriteFont daysRemainingToUnlock;
     public exSpriteFont daysToUnlockTitle;
-    public string laderBoardName;
+    public string leaderboardName;
     private int remainingLockedDays;
 
     private MenuLevelSelect menu;

@@ -64,8 +64,8 @@ public class MainMenu : Scene
         }
 
         // Deshabilitamos el ranking
-        GameObject v_rakingButton = GameObject.Find("2 - Ranking Button");
-        if (v_rakingButton != null) { v_rakingButton.active = false; }
+        GameObject v_rankingButton = GameObject.Find("2 - Ranking Button");
+        if (v_rankingButton != null) { v_rankingButton.active = false; }
 
         // Ajustamos el ranking a RIP
         GameObject v_rip = GameObject.Find("RankingValue");

@@ -460,7 +460,7 @@ public class MenuLevelSelect : Scene
 
             for (int j = 0; j < m_levelCardList.Count; ++j)
             {
-                if (m_levelCardList[j].laderBoardName == leaderBoardName)
+                if (m_levelCardList[j].leaderboardName == leaderBoardName)
                 {
                     GameState.LevelData levelData = Blackboard.gameState.GetLevelData(i);
 

@@ -285,8 +285,8 @@ public class PlayingState : MonoBehaviour
 		else {
 			accumTimeZombieGrunt = 0f;
 			currentTimeZombieGrunt = Random.Range(minTimeZombieGrunt, maxTimeZombieGrunt);
-			int audioAux = Random.Range(0,zombieGruntSound.Length);
-			SoundManager.Instance.Play2DSound(zombieGruntSound[audioAux]);
+			int soundIndex = Random.Range(0,zombieGruntSound.Length);
+			SoundManager.Instance.Play2DSound(zombieGruntSound[soundIndex]);
 		}
 	}
 
@@ -391,9 +391,9 @@ public class PlayingState : MonoBehaviour
 				
 				// Always called with isBroken false because the joint checks come further down. A
 				// Suitcase hit returns -1 and skips the obstacle entirely.
-				int scoreAux = getPartPoints(go, collision.impactForceSum.sqrMagnitude, isBroken, false);
-				if (scoreAux != -1) {
-					int totalPoints = scoreAux * multiplier + extraPoints;
+				int partPoints = getPartPoints(go, collision.impactForceSum.sqrMagnitude, isBroken, false);
+				if (partPoints != -1) {
+					int totalPoints = partPoints * multiplier + extraPoints;
 					actObstacle.Collide(go, collision);
 					if (actObstacle as SpikesObstacle) {
 						addScore(totalPoints, Hud.TEXTURE_NAMES.Spikes);
@@ -448,8 +448,8 @@ public class PlayingState : MonoBehaviour
 						AudioSource audioSource = go.GetComponent<AudioSource>();
 						if( audioSource != null )
 						{
-							int audioAux = Random.Range(0,hardHitSound.Length);
-							SoundManager.Instance.Play3DSound( hardHitSound[audioAux], audioSource );
+							int soundIndex = Random.Range(0,hardHitSound.Length);
+							SoundManager.Instance.Play3DSound( hardHitSound[soundIndex], audioSource );
 						}
 					}
 
@@ -463,8 +463,8 @@ public class PlayingState : MonoBehaviour
 					AudioSource audioSource = go.GetComponent<AudioSource>();
 					if( audioSource != null )
 					{
-						int audioAux = Random.Range(0,smoothHitSound.Length);
-						SoundManager.Instance.Play3DSound( smoothHitSound[audioAux], audioSource );
+						int soundIndex = Random.Range(0,smoothHitSound.Length);
+						SoundManager.Instance.Play3DSound( smoothHitSound[soundIndex], audioSource );
 					}					
 
 				}
@@ -482,29 +482,29 @@ public class PlayingState : MonoBehaviour
 						if(joint != null) {
 							// Frees the twist almost entirely and sets fixed swing limits, so the
 							// limb hangs loose.
-							SoftJointLimit highTwistLimit = joint.lowTwistLimit;
-							highTwistLimit.limit = -180f;
-							joint.lowTwistLimit = highTwistLimit;													
+							SoftJointLimit softJointLimit = joint.lowTwistLimit;
+							softJointLimit.limit = -180f;
+							joint.lowTwistLimit = softJointLimit;													
 							
-							highTwistLimit = joint.highTwistLimit;
-							highTwistLimit.limit = 180f;
-							joint.highTwistLimit = highTwistLimit;							
+							softJointLimit = joint.highTwistLimit;
+							softJointLimit.limit = 180f;
+							joint.highTwistLimit = softJointLimit;							
 							
-							highTwistLimit = joint.swing1Limit;
-							highTwistLimit.limit = 0f;
-							joint.swing1Limit = highTwistLimit;	
+							softJointLimit = joint.swing1Limit;
+							softJointLimit.limit = 0f;
+							joint.swing1Limit = softJointLimit;	
 							
-							highTwistLimit = joint.swing2Limit;
-							highTwistLimit.limit = 45f;
-							joint.swing2Limit = highTwistLimit;								
+							softJointLimit = joint.swing2Limit;
+							softJointLimit.limit = 45f;
+							joint.swing2Limit = softJointLimit;								
 							
 							isBroken = true;
 							
 							AudioSource audioSource = go.GetComponent<AudioSource>();
 							if( audioSource != null )
 							{
-								int audioAux = Random.Range(0,breakHitSound.Length);
-								SoundManager.Instance.Play3DSound( breakHitSound[audioAux], audioSource );
+								int soundIndex = Random.Range(0,breakHitSound.Length);
+								SoundManager.Instance.Play3DSound( breakHitSound[soundIndex], audioSource );
 							}
 						}
 					}
