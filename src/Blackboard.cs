@@ -75,7 +75,7 @@ public class Blackboard {
 		// Whole days since first play, counted from midnight, cycle through 12 / nLevelsToUnlock =
 		// 4 sets. For example, 7 days gives 7 / 3 = 2, and 13 days gives 4 % 4 = 0 again.
 		int unlockLevelSetUnits = _difference.Days / unlockEachNDays;
-		int unlockLevelSet = unlockLevelSetUnits % (12 / nLevelsToUnlock);
+		int unlockLevelSet = unlockLevelSetUnits % ((int)eLevelId.eLevelCount / nLevelsToUnlock);
 		
 		return unlockLevelSet;
 	}
@@ -109,7 +109,7 @@ public class Blackboard {
 		DateTime now = DateTime.Now;
 		DateTime todayDate = new DateTime(now.Year, now.Month, now.Day);
 		TimeSpan _difference = todayDate - gameState.FirstPlayedDate;
-		int nSets = 12/nLevelsToUnlock;
+		int nSets = (int)eLevelId.eLevelCount/nLevelsToUnlock;
 		
 		//current level set
 		int unlockLevelSet = GetUnlockedLevelSet();

@@ -139,7 +139,7 @@ public class GameManager : MonoBehaviour
     {
         // Indices 0 to 11 are levels; index 12 is the Total entry, which is computed here and
         // never uploaded as a level.
-        if ( levelIndex >= 12 ) return;
+        if ( levelIndex >= (int)Blackboard.eLevelId.eLevelCount ) return;
 
         int totalScore = 0;
 
@@ -149,7 +149,7 @@ public class GameManager : MonoBehaviour
         {
             Blackboard.gameState.LevelDataList[levelIndex].score = score;
 
-            int zombieLevels = 12;
+            int zombieLevels = (int)Blackboard.eLevelId.eLevelCount;
 
             for ( int i = 0; i < zombieLevels; ++i )
             {
@@ -165,7 +165,7 @@ public class GameManager : MonoBehaviour
         {
             GameCenterBinding.reportScore( score, leaderboardNames[levelIndex] );
             // The stored total is reported whether or not the score is a new best.
-            GameCenterBinding.reportScore( Blackboard.gameState.LevelDataList[12].score, leaderboardNames[leaderboardNames.Length - 1] );
+            GameCenterBinding.reportScore( Blackboard.gameState.LevelDataList[(int)Blackboard.eLevelId.eLevelCount].score, leaderboardNames[leaderboardNames.Length - 1] );
         }
     }
 
@@ -179,7 +179,7 @@ public class GameManager : MonoBehaviour
 
     public void ShowLeaderboard( Blackboard.eLevelId levelId )
     {
-        if ( (int)levelId >= 12 ) return;
+        if ( levelId >= Blackboard.eLevelId.eLevelCount ) return;
 
         if ( GameCenterBinding.isGameCenterAvailable() && GameCenterBinding.isPlayerAuthenticated() )
         {
@@ -199,7 +199,7 @@ public class GameManager : MonoBehaviour
     void playerAuthenticated()
     {
         // Twelve levels plus the Total leaderboard, matching the 13 names in leaderboardNames.
-        int leaderboardsSize = 12 + 1;
+        int leaderboardsSize = (int)Blackboard.eLevelId.eLevelCount + 1;
 
         for ( int j = 0; j < leaderboardsSize; ++j )
         {
@@ -249,7 +249,7 @@ public class GameManager : MonoBehaviour
     {
         Debug.Log("scoresForPlayerIdLoaded numberOf: " + scores.Count );
 
-        int levels = 12 + 1;
+        int levels = (int)Blackboard.eLevelId.eLevelCount + 1;
         foreach ( GameCenterScore score in scores )
         {
             for ( int i = 0; i < levels; ++i )

@@ -725,8 +725,8 @@ public class PlayingState : MonoBehaviour
 
 		int levelIndex = (int)Blackboard.activeGameLevel;
 		int previousScore = 0;
-		// Level 13 has no stored level data, so it compares against a previous score of 0.
-		if(levelIndex != 13) {
+		// eLevelNone has no stored level data, so it compares against a previous score of 0.
+		if(levelIndex != (int)Blackboard.eLevelId.eLevelNone) {
 			GameState.LevelData levelData = Blackboard.gameState.GetLevelData(levelIndex);
 			previousScore = levelData.score;
 		}
