@@ -54,7 +54,7 @@ public class InitialForce : MonoBehaviour {
 		
 		if(Input.GetButtonUp("Fire1")) {
 			//obtengo la distancia y el tiempo
-			//normalizo los valores para que sean independientes de la resoluciÃ³n
+			//normalizo los valores para que sean independientes de la resolución
 			Vector2 releasedPos = new Vector2( Input.mousePosition.x / Screen.width , Input.mousePosition.y / Screen.height);
 			Vector2 direction = releasedPos - clickedPos;
 				
