@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Xunit;
 
-/// <summary>The jobs of a level, played from the start: main menu, level selection, a card tap.</summary>
+/// <summary>Playing a level from the start: main menu, level selection, a card tap.</summary>
 public class LevelTests
 {
     [Fact]

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rules beneath the jobs: unlocking, the save, scores, texts, text fitting, maths, logging, quality.</summary>
+/// <summary>The game's rules: unlocking, the save, scores, texts, text fitting, maths, logging, quality.</summary>
 public class RuleTests
 {
     [Fact]

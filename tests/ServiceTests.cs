@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Xunit;
 
-/// <summary>The jobs that reach the phone services: purchase, leaderboards, the unlock reminder, ads, analytics.</summary>
+/// <summary>What reaches the phone services: purchase, leaderboards, the unlock reminder, ads, analytics.</summary>
 public class ServiceTests
 {
     /// <summary>A save of a player who first played that many days ago.</summary>

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Xunit;
 
-/// <summary>The jobs that run from the start: main menu, level selection, the test scenes, quitting.</summary>
+/// <summary>What runs from the start: main menu, level selection, the test scenes, quitting.</summary>
 public class StartTests
 {
     [Fact]
