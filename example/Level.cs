@@ -17,7 +17,7 @@ internal static class Level
         EngineHost.DefineLayer(zombieLayer, "zombie");
         EngineHost.DefineLayer(decalLayer, "DecalEnabled");
         EngineHost.DefineLayer(wallLayer, "Wall");
-        for (int i = 1; i <= 12; i++) EngineHost.RegisterScene("Level" + i.ToString("00"), Build);
+        for (int i = 1; i <= (int)Blackboard.eLevelId.eLevelCount; i++) EngineHost.RegisterScene("Level" + i.ToString("00"), Build);
     }
 
     /// <summary>hit PART SPEED [OBJECT]: PART strikes OBJECT (default the ground) at SPEED.</summary>

@@ -65,8 +65,8 @@ internal static class Menus
         menu.musicGameObject = Kit.Toggle("Music Button", ui, -18f, -34f, 10f, "MusicOn", "MusicOff").gameObject;
         menu.soundGameObject = Kit.Toggle("Sound Button", ui, 18f, -34f, 10f, "SoundFXOn", "SoundFXOff").gameObject;
         menu.popUpBuyGameObject = PopUpBuy(ui, 0f, 0f, 5f);
-        menu.levelCardList = new MenuLevelSelect.LevelCardData[12];
-        for (int i = 0; i < 12; i++)
+        menu.levelCardList = new MenuLevelSelect.LevelCardData[(int)Blackboard.eLevelId.eLevelCount];
+        for (int i = 0; i < menu.levelCardList.Length; i++)
         {
             string number = (i + 1).ToString("00");
             Transform card = Kit.Obj("LevelCard" + number, null, 75f * i, 0f, 0f).transform;
